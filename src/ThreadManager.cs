@@ -1,0 +1,57 @@
+using UnityEngine;
+using System.Threading;
+using System.Collections.Generic;
+using UnityEngine.UI;
+
+/// <summary>
+/// A worker thread adds tasks to the shared queue, and Update removes them on the main thread. Both
+/// hold lockObject while doing so.
+/// </summary>
+public class ThreadManager : MonoBehaviour
+{
+
+    Thread thread;
+    object lockObject = new object();
+
+    class Task
+    {
+        public int type;
+        public string data;
+    }
+
+    static Queue<Task> TaskQueue = new Queue<Task>();
+
+    void Start()
+    {
+        // Only one worker thread is started per component.
+        if(thread == null)
+        {
+            thread = new Thread(RunThread);
+            thread.Start();
+        }
+    }
+
+    void Update()
+    {
+        while (TaskQueue.Count > 0)
+        {
+            Task task;
+            lock(lockObject)
+            {
+                task = TaskQueue.Dequeue();
+            }
+        }
+    }
+
+
+    void RunThread()
+    {
+        while (true)
+        {
+            lock(lockObject)
+            {
+                TaskQueue.Enqueue(new Task());
+            }
+        }
+    }
+}
