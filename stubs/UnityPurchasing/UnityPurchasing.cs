@@ -1,0 +1,172 @@
+// Stand-in for Unity IAP (UnityEngine.Purchasing): a billing stand-in. Initialization succeeds on the
+// next frame; every purchase answers unpaid (OnPurchaseFailed with PaymentDeclined on the next frame).
+// Only a test's own call may make it pay: UnityPurchasing.TestPaysNextPurchase.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine.Purchasing
+{
+    public enum ProductType { Consumable, NonConsumable, Subscription }
+    public enum PurchaseProcessingResult { Complete, Pending }
+    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+    public enum PurchaseFailureReason
+    {
+        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
+        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown,
+    }
+
+    public interface IStoreListener
+    {
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+        void OnInitializeFailed(InitializationFailureReason error);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+        void OnPurchaseFailed(Product product, PurchaseFailureReason reason);
+    }
+
+    public interface IStoreController
+    {
+        ProductCollection products { get; }
+        void InitiatePurchase(Product product);
+        void InitiatePurchase(string productId);
+        void ConfirmPendingPurchase(Product product);
+    }
+
+    public interface IExtensionProvider { }
+    public interface IPurchasingModule { }
+
+    public class StandardPurchasingModule : IPurchasingModule
+    {
+        static readonly StandardPurchasingModule instance = new StandardPurchasingModule();
+        StandardPurchasingModule() { }
+        public static StandardPurchasingModule Instance() { return instance; }
+    }
+
+    public class ConfigurationBuilder
+    {
+        internal readonly List<ProductDefinition> products = new List<ProductDefinition>();
+
+        ConfigurationBuilder() { }
+
+        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
+
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
+        {
+            if (products.All(p => p.id != id)) products.Add(new ProductDefinition(id, type));
+            return this;
+        }
+    }
+
+    public class ProductDefinition
+    {
+        public string id { get; }
+        public ProductType type { get; }
+
+        public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
+    }
+
+    public class ProductMetadata
+    {
+        public string localizedPriceString { get; } = "-";
+        public string localizedTitle { get; }
+
+        public ProductMetadata(string title) { localizedTitle = title; }
+    }
+
+    public class Product
+    {
+        public ProductDefinition definition { get; }
+        public ProductMetadata metadata { get; }
+        public bool availableToPurchase { get; }
+        public string transactionID { get; internal set; }
+        public string receipt { get; internal set; }
+
+        internal Product(ProductDefinition definition, bool available)
+        {
+            this.definition = definition;
+            metadata = new ProductMetadata(definition.id);
+            availableToPurchase = available;
+        }
+    }
+
+    public class ProductCollection
+    {
+        readonly Product[] items;
+
+        internal ProductCollection(IEnumerable<Product> products) { items = products.ToArray(); }
+
+        public Product[] all { get { return items; } }
+        public Product WithID(string id) { return items.FirstOrDefault(p => p.definition.id == id); }
+    }
+
+    public class PurchaseEventArgs
+    {
+        public Product purchasedProduct { get; }
+        internal PurchaseEventArgs(Product product) { purchasedProduct = product; }
+    }
+
+    public static class UnityPurchasing
+    {
+        /// <summary>
+        /// Set only by a test: makes the next InitiatePurchase pay (ProcessPurchase instead of
+        /// OnPurchaseFailed), then clears itself. Nothing else in the program sets it.
+        /// </summary>
+        public static bool TestPaysNextPurchase;
+
+        static int transactions;
+
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            Debug.Log("UnityPurchasing.Initialize: " + builder.products.Count + " products (billing stand-in)");
+            var store = new Store(listener, builder.products);
+            Engine.Post(() =>
+            {
+                if (builder.products.Count == 0) listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
+                else listener.OnInitialized(store, store);
+            });
+        }
+
+        sealed class Store : IStoreController, IExtensionProvider
+        {
+            readonly IStoreListener listener;
+
+            public ProductCollection products { get; }
+
+            public Store(IStoreListener listener, IEnumerable<ProductDefinition> definitions)
+            {
+                this.listener = listener;
+                products = new ProductCollection(definitions.Select(d => new Product(d, true)));
+            }
+
+            public void InitiatePurchase(string productId)
+            {
+                Product product = products.WithID(productId) ?? new Product(new ProductDefinition(productId, ProductType.Consumable), false);
+                InitiatePurchase(product);
+            }
+
+            public void InitiatePurchase(Product product)
+            {
+                if (product == null) { Debug.LogError("InitiatePurchase: product is null"); return; }
+                if (products.WithID(product.definition.id) == null)
+                {
+                    Debug.Log("InitiatePurchase " + product.definition.id + ": unknown product");
+                    Engine.Post(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable));
+                    return;
+                }
+                if (TestPaysNextPurchase)
+                {
+                    TestPaysNextPurchase = false;
+                    product.transactionID = "test-" + (++transactions);
+                    product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\"}";
+                    Debug.Log("InitiatePurchase " + product.definition.id + ": paid (set by a test)");
+                    Engine.Post(() => listener.ProcessPurchase(new PurchaseEventArgs(product)));
+                    return;
+                }
+                Debug.Log("InitiatePurchase " + product.definition.id + ": declined (billing stand-in)");
+                Engine.Post(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
+            }
+
+            public void ConfirmPendingPurchase(Product product) { }
+        }
+    }
+}
