@@ -10,6 +10,8 @@ static class Scenes
     {
         Engine.RegisterScene("LoadingScene", LoadingScene);
         Engine.RegisterScene("MainScene", MainScene);
+        GameScene.Register();
+        Prefabs.Register();
     }
 
     // FirebaseManager, SoundManager, UnityMainThreadDispatcher and PurchaseManager stay across scenes.

@@ -1103,12 +1103,6 @@ public class FirebaseManager : Singleton<FirebaseManager> {
 
     #region TUNE
     public IEnumerator SetScore(int _score) {
-        if (Application.internetReachability == NetworkReachability.NotReachable) {
-            mUserData.userSingleHighScore = _score;
-            GameDatabase.GetInstance().SaveData();
-            yield break;
-        }
-
         if (BoardCellManager.isRankMode) {
             if (_score <= mUserData.userHighScore) {
                 yield break;
@@ -1117,6 +1111,12 @@ public class FirebaseManager : Singleton<FirebaseManager> {
             if (_score <= mUserData.userSingleHighScore) {
                 yield break;
             }
+        }
+
+        if (Application.internetReachability == NetworkReachability.NotReachable) {
+            mUserData.userSingleHighScore = _score;
+            GameDatabase.GetInstance().SaveData();
+            yield break;
         }
 
         if (BoardCellManager.isRankMode) {
