@@ -5,6 +5,9 @@ using UnityEngine;
 /// <summary>The single game as a user reaches it, and a way to lay out the board before a tap.</summary>
 static class Game
 {
+    /// <summary>A full board where no number meets an equal one: no merge is left.</summary>
+    public static readonly int[] Stuck = { 2, 4, 2, 4, 4, 2, 4, 2, 2, 4, 2, 4, 4, 2, 4, 2 };
+
     public static BoardCellManager Board { get { return MonoSingletonBase<BoardCellManager>.Instance; } }
 
     public static void StartSingle(bool keepData = false)
