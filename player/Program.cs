@@ -11,7 +11,9 @@ static class Program
         string line;
         while (!Engine.QuitRequested && (line = Console.ReadLine()) != null)
         {
-            string output = GamePlayer.Execute(line);
+            string output;
+            try { output = GamePlayer.Execute(line); }
+            catch (Exception e) { output = "Bad command: " + e.Message; }
             if (output.Length > 0) Console.WriteLine(output.TrimEnd('\n'));
         }
     }
