@@ -69,7 +69,8 @@ public static class GamePlayer
                 string result = "";
                 Engine.OnLoop(() =>
                 {
-                    try { m.Invoke(c, args); }
+                    // A handler that returns a coroutine is started as one, as NGUI's EventDelegate does.
+                    try { if (m.Invoke(c, args) is System.Collections.IEnumerator co) ((MonoBehaviour)c).StartCoroutine(co); }
                     catch (TargetInvocationException e) { result = "Exception: " + e.InnerException.Message; UnityEngine.Debug.LogException(e.InnerException); }
                 });
                 return result;

@@ -90,5 +90,8 @@ static class Scenes
             "facebookBtnObj", facebook,
             "optionViewCS", optionView,
             "newSkin", newSkin);
+
+        // The database test component.
+        Obj("Tok2Google").Add<Tok2Google>();
     }
 }
