@@ -399,7 +399,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
         if(PlayerPrefs.GetInt(CROSSFIRSTLOGIN) == 0) {
             mUserData = new UserData(_getJS);
         } else {
-
+            GameDatabase.GetInstance().LoadData();
             JSONObject jo_GetJS = new JSONObject(_getJS, -2, false, false);
             if (GameDatabase.GetInstance().localUserData != null) {
                 Debug.Log("Not Null");
