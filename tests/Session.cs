@@ -19,6 +19,7 @@ static class Session
         Environment.SetEnvironmentVariable("GAME_DATA", Data);
         Environment.SetEnvironmentVariable("GAME_OFFLINE", offline ? "1" : null);
         Environment.SetEnvironmentVariable("GAME_SEED", "7");
+        Environment.SetEnvironmentVariable("GAME_DB", Path.Combine(Data, "db.json"));
         if (!keepData && Directory.Exists(Data)) Directory.Delete(Data, true);
         foreach (Type t in typeof(FirebaseManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters && t.Namespace != "UnityEngine"))
             foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
