@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Linq;
 using Firebase.Database;
 using UnityEngine;
@@ -8,11 +7,7 @@ using Xunit;
 /// <summary>A signed-in user whose profile lives in the database file under the data folder.</summary>
 static class Online
 {
-    public static void Start(bool keepData = false)
-    {
-        Environment.SetEnvironmentVariable("GAME_DB", Path.Combine(Session.Data, "db.json"));
-        Session.Start(offline: false, keepData: keepData);
-    }
+    public static void Start(bool keepData = false) { Session.Start(offline: false, keepData: keepData); }
 
     public static DatabaseReference Me { get { return FirebaseDatabase.DefaultInstance.GetReference("Users").Child("local-user"); } }
 
