@@ -27,6 +27,7 @@ static class Prefabs
             return go;
         });
         Engine.RegisterPrefab("Pref/ShopPref", ShopPref);
+        RankPrefabs.Register();
     }
 
     public static GameObject Particles(string name)
