@@ -52,7 +52,6 @@ static class Rank
         if (Directory.Exists(Session.Data)) Directory.Delete(Session.Data, true);
         Directory.CreateDirectory(Session.Data);
         File.WriteAllText(Db, "{\"Users\":{" + string.Join(",", Others.Concat(users)) + "}}");
-        Environment.SetEnvironmentVariable("GAME_DB", Db);
         Session.Start(offline: false, keepData: true);
         Session.Do("TutorialController TutoEnd");
     }
@@ -79,12 +78,7 @@ static class Rank
     public static FirebaseManager Firebase { get { return Singleton<FirebaseManager>.Instance; } }
 }
 
-public abstract class OnlineTests : IDisposable
-{
-    public void Dispose() { Environment.SetEnvironmentVariable("GAME_DB", null); }
-}
-
-public class RankTests : OnlineTests
+public class RankTests
 {
     [Fact]
     public void ARankedGameStartsFromThePlayModeViewWithATicketAndTheRankingOrOpensTheShopWithoutOne()
@@ -227,7 +221,7 @@ public class RankTests : OnlineTests
     }
 }
 
-public class RankRuleTests : OnlineTests
+public class RankRuleTests
 {
     [Fact]
     public void TheReplayARankedGameWritesOpensOnItsStartingBoardAndRepeatsItsSteps()
