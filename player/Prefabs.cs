@@ -27,6 +27,7 @@ static class Prefabs
             return go;
         });
         Engine.RegisterPrefab("Pref/ShopPref", ShopPref);
+        ShopPrefabs.Register();
     }
 
     public static GameObject Particles(string name)
