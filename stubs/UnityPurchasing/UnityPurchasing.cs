@@ -28,8 +28,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
     public interface IExtensionProvider { }
@@ -65,26 +63,14 @@ namespace UnityEngine.Purchasing
         public ProductDefinition(string id, ProductType type) { this.id = id; this.type = type; }
     }
 
-    public class ProductMetadata
-    {
-        public string localizedPriceString { get; } = "-";
-        public string localizedTitle { get; }
-
-        public ProductMetadata(string title) { localizedTitle = title; }
-    }
-
     public class Product
     {
         public ProductDefinition definition { get; }
-        public ProductMetadata metadata { get; }
         public bool availableToPurchase { get; }
-        public string transactionID { get; internal set; }
-        public string receipt { get; internal set; }
 
         internal Product(ProductDefinition definition, bool available)
         {
             this.definition = definition;
-            metadata = new ProductMetadata(definition.id);
             availableToPurchase = available;
         }
     }
@@ -95,7 +81,6 @@ namespace UnityEngine.Purchasing
 
         internal ProductCollection(IEnumerable<Product> products) { items = products.ToArray(); }
 
-        public Product[] all { get { return items; } }
         public Product WithID(string id) { return items.FirstOrDefault(p => p.definition.id == id); }
     }
 
@@ -112,8 +97,6 @@ namespace UnityEngine.Purchasing
         /// OnPurchaseFailed), then clears itself. Nothing else in the program sets it.
         /// </summary>
         public static bool TestPaysNextPurchase;
-
-        static int transactions;
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
@@ -138,12 +121,6 @@ namespace UnityEngine.Purchasing
                 products = new ProductCollection(definitions.Select(d => new Product(d, true)));
             }
 
-            public void InitiatePurchase(string productId)
-            {
-                Product product = products.WithID(productId) ?? new Product(new ProductDefinition(productId, ProductType.Consumable), false);
-                InitiatePurchase(product);
-            }
-
             public void InitiatePurchase(Product product)
             {
                 if (product == null) { Debug.LogError("InitiatePurchase: product is null"); return; }
@@ -156,8 +133,6 @@ namespace UnityEngine.Purchasing
                 if (TestPaysNextPurchase)
                 {
                     TestPaysNextPurchase = false;
-                    product.transactionID = "test-" + (++transactions);
-                    product.receipt = "{\"Store\":\"fake\",\"TransactionID\":\"" + product.transactionID + "\"}";
                     Debug.Log("InitiatePurchase " + product.definition.id + ": paid (set by a test)");
                     Engine.Post(() => listener.ProcessPurchase(new PurchaseEventArgs(product)));
                     return;
@@ -165,8 +140,6 @@ namespace UnityEngine.Purchasing
                 Debug.Log("InitiatePurchase " + product.definition.id + ": declined (billing stand-in)");
                 Engine.Post(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined));
             }
-
-            public void ConfirmPendingPurchase(Product product) { }
         }
     }
 }
