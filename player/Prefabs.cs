@@ -28,6 +28,7 @@ static class Prefabs
         });
         Engine.RegisterPrefab("Pref/ShopPref", ShopPref);
         RankPrefabs.Register();
+        ShopPrefabs.Register();
     }
 
     public static GameObject Particles(string name)
