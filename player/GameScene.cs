@@ -132,34 +132,36 @@ static class GameScene
 
     static AnimationSprite[] faces;
 
-    static Cell Cell(GameObject board, int i)
+    /// <summary>A board cell; a replay cell ("Replay" names, isReplayMode) is saved inactive.</summary>
+    public static Cell Cell(GameObject board, int i, bool replay = false)
     {
         if (faces == null)
             faces = FaceFrames.Select((n, f) => new AnimationSprite { sprArr = Array(n, k => Blank("face" + f)) }).ToArray();
-        GameObject cell = Obj("Cell" + i, board);
+        string p = replay ? "Replay" : "";
+        GameObject cell = Obj(p + "Cell" + i, board, !replay);
         cell.transform.localPosition = new Vector3((i % 4 - 1.5f) * 170, (1.5f - i / 4) * 170);
-        GameObject tile = Obj("Tile" + i, cell);
-        GameObject face = Obj("Face" + i, cell);
-        GameObject num = Obj("Num" + i, cell, false);
-        cell.Add<Cell>(
+        GameObject tile = Obj(p + "Tile" + i, cell);
+        GameObject face = Obj(p + "Face" + i, cell);
+        GameObject num = Obj(p + "Num" + i, cell, false);
+        tile.Add<BoxCollider>();
+        return cell.Add<Cell>(
+            "isReplayMode", replay,
             "mainSpr", tile.Add<UISprite>("spriteName", "skin_0"),
             "mainBtn", tile.Add<UIButton>(),
             "CellObj", tile,
             "moveCellTS", tile.Add<TweenScale>("enabled", false),
             "numLabel", num.Add<UILabel>(),
             "cellLabelTS", num.Add<TweenScale>("enabled", false),
-            "expectNumLabel", Label("Expect" + i, cell, "-"),
-            "coverCellSpr", Sprite("Cover" + i, cell, "skin_0", false),
+            "expectNumLabel", Label(p + "Expect" + i, cell, "-"),
+            "coverCellSpr", Sprite(p + "Cover" + i, cell, "skin_0", false),
             "cellTP", cell.Add<TweenPosition>("enabled", false),
             "cellTS", cell.Add<TweenScale>("enabled", false),
             "cellTR", cell.Add<TweenRotation>("enabled", false),
-            "magicStickEff1", Particles(cell, "MagicStickA" + i),
-            "magicStickEff2", Particles(cell, "MagicStickB" + i),
+            "magicStickEff1", Particles(cell, p + "MagicStickA" + i),
+            "magicStickEff2", Particles(cell, p + "MagicStickB" + i),
             "faceUISpr", face.Add<UI2DSprite>(),
             "faceUI2dSprAni", face.Add<UI2DSpriteAnimation>(),
             "faceSprite", faces);
-        tile.Add<BoxCollider>();
-        return cell.GetComponent<Cell>();
     }
 
     static ParticleSystem Particles(GameObject parent, string name)

@@ -6,9 +6,6 @@ using static Build;
 
 static class RankPrefabs
 {
-    // Frames of each cell face animation, as on the game board: 0-8 idle faces, 9 back, 10 x2, 11 remove.
-    static readonly int[] FaceFrames = { 32, 34, 34, 30, 36, 30, 30, 36, 36, 16, 20, 20 };
-
     public static void Register()
     {
         Engine.RegisterPrefab("Pref/RankItem", RankItem);
@@ -72,7 +69,7 @@ static class RankPrefabs
     {
         GameObject go = Obj("ReplayCellBoard");
         GameObject board = Obj("ReplayBoard", go);
-        Cell[] cells = Array(16, i => ReplayCell(board, i));
+        Cell[] cells = Array(16, i => GameScene.Cell(board, i, true));
         go.Add<ReplayCellManager>(
             "boardCell", cells,
             "comboSK", Obj("ReplayComboAnimation", board, false).Add<SkeletonAnimation>(),
@@ -83,46 +80,5 @@ static class RankPrefabs
         Button("ReplayPrevButton", go, "replay_prev");
         Button("ReplayCloseButton", go, "common_close");
         return go;
-    }
-
-    static AnimationSprite[] faces;
-
-    static Cell ReplayCell(GameObject board, int i)
-    {
-        if (faces == null)
-            faces = Array(FaceFrames.Length, f => new AnimationSprite { sprArr = Array(FaceFrames[f], k => Blank("face" + f)) });
-        // Saved inactive: ReplayInit activates each cell once the replay's skin is set, so Awake reads it.
-        GameObject cell = Obj("ReplayCell" + i, board, false);
-        cell.transform.localPosition = new Vector3((i % 4 - 1.5f) * 170, (1.5f - i / 4) * 170);
-        GameObject tile = Obj("ReplayTile" + i, cell);
-        GameObject face = Obj("ReplayFace" + i, cell);
-        GameObject num = Obj("ReplayNum" + i, cell, false);
-        tile.Add<BoxCollider>();
-        return cell.Add<Cell>(
-            "isReplayMode", true,
-            "mainSpr", tile.Add<UISprite>("spriteName", "skin_0"),
-            "mainBtn", tile.Add<UIButton>(),
-            "CellObj", tile,
-            "moveCellTS", tile.Add<TweenScale>("enabled", false),
-            "numLabel", num.Add<UILabel>(),
-            "cellLabelTS", num.Add<TweenScale>("enabled", false),
-            "expectNumLabel", Label("ReplayExpect" + i, cell, "-"),
-            "coverCellSpr", Sprite("ReplayCover" + i, cell, "skin_0", false),
-            "cellTP", cell.Add<TweenPosition>("enabled", false),
-            "cellTS", cell.Add<TweenScale>("enabled", false),
-            "cellTR", cell.Add<TweenRotation>("enabled", false),
-            "magicStickEff1", Particles(cell, "ReplayMagicStickA" + i),
-            "magicStickEff2", Particles(cell, "ReplayMagicStickB" + i),
-            "faceUISpr", face.Add<UI2DSprite>(),
-            "faceUI2dSprAni", face.Add<UI2DSpriteAnimation>(),
-            "faceSprite", faces);
-    }
-
-    static ParticleSystem Particles(GameObject parent, string name)
-    {
-        GameObject go = Prefabs.Particles(name);
-        go.transform.parent = parent.transform;
-        go.SetActive(false);
-        return go.GetComponent<ParticleSystem>();
     }
 }
