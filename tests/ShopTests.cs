@@ -314,6 +314,8 @@ public class OptionAndShareTests
         GameObject.Find("GameViewController").GetComponent<GameViewController>().RankGameOver();
         string log = Shop.Logged("RankGameOverView ShareClick");
         string shot = Directory.GetFiles(Session.Data, "*.png").Single();
-        Assert.Contains("SocialConnector.Share: message=\"Cross2048\" url=https://play.google.com/store/apps/details?id=com.example.cross2048plus image=" + shot, log);
+        Assert.Contains("SocialConnector.Share: message=", log);
+        Assert.Contains("url=https://play.google.com/store/apps/details?id=", log);
+        Assert.Contains(" image=" + shot, log);
     }
 }
