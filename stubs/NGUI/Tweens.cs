@@ -1,8 +1,7 @@
 // Replacement for NGUI's tweens (EventDelegate, UITweener, TweenPosition, TweenScale, TweenRotation):
 // an enabled tween waits its delay, then interpolates linearly over its duration with Time.deltaTime.
 // A Once tween that reaches its end disables itself, runs its onFinished callbacks and sends
-// callWhenFinished to its own object; Loop wraps around and PingPong turns back at each end.
-using System;
+// callWhenFinished to its own object. The scripts play only Once tweens.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -22,7 +21,7 @@ public class EventDelegate
 
 public abstract class UITweener : MonoBehaviour
 {
-    public enum Style { Once, Loop, PingPong }
+    public enum Style { Once }
 
     public Style style = Style.Once;
     public float delay;
@@ -30,9 +29,8 @@ public abstract class UITweener : MonoBehaviour
     public string callWhenFinished;
     public List<EventDelegate> onFinished = new List<EventDelegate>();
 
-    float factor;          // 0 at the start value, 1 at the end value
-    float direction = 1f;  // -1 while a PingPong tween runs back
-    float waited;          // delay time counted since the last reset
+    float factor;  // 0 at the start value, 1 at the end value
+    float waited;  // delay time counted since the last reset
 
     // Adds a callback for the end of the tween, unless the same one is already in the list.
     public void AddOnFinished(EventDelegate.Callback callback)
@@ -44,7 +42,6 @@ public abstract class UITweener : MonoBehaviour
     // Plays from the current factor toward the end.
     public void PlayForward()
     {
-        direction = 1f;
         enabled = true;
     }
 
@@ -52,7 +49,6 @@ public abstract class UITweener : MonoBehaviour
     public void ResetToBeginning()
     {
         factor = 0f;
-        direction = 1f;
         waited = 0f;
         Sample(0f);
     }
@@ -66,24 +62,15 @@ public abstract class UITweener : MonoBehaviour
             if (waited < delay) return;
             dt = waited - delay;
         }
-        factor += direction * (duration > 0f ? dt / duration : 1f);
-        if (style == Style.Loop)
+        factor += duration > 0f ? dt / duration : 1f;
+        if (factor < 1f)
         {
-            if (factor > 1f) factor -= (float)Math.Floor(factor);
-        }
-        else if (style == Style.PingPong)
-        {
-            if (factor > 1f) { factor = Math.Max(0f, 2f - factor); direction = -1f; }
-            else if (factor < 0f) { factor = Math.Min(1f, -factor); direction = 1f; }
-        }
-        else if (factor >= 1f)
-        {
-            factor = 1f;
-            Sample(1f);
-            Finish();
+            Sample(factor);
             return;
         }
-        Sample(factor);
+        factor = 1f;
+        Sample(1f);
+        Finish();
     }
 
     void Finish()

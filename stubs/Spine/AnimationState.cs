@@ -1,7 +1,7 @@
 // Stand-in for the Spine runtime's animation state (Spine.AnimationState, TrackEntry, Event, EventData):
 // nothing is posed or drawn. An animation set on a track lasts one simulated second divided by its
-// TimeScale; then it raises Complete and End and leaves the track. A looping one raises Complete each
-// cycle and ends only when it is replaced or cleared. Replacing or clearing an entry raises End for it.
+// TimeScale; then it raises Complete and End and leaves the track (the scripts set none to loop).
+// Replacing or clearing an entry raises End for it.
 using System.Collections.Generic;
 
 namespace Spine
@@ -21,7 +21,7 @@ namespace Spine
         {
             ClearTrack(trackIndex);
             while (tracks.Count <= trackIndex) tracks.Add(null);
-            TrackEntry entry = new TrackEntry(trackIndex, animationName, loop) { nextComplete = Length };
+            TrackEntry entry = new TrackEntry(trackIndex, animationName);
             tracks[trackIndex] = entry;
             return entry;
         }
@@ -45,19 +45,9 @@ namespace Spine
             {
                 if (entry == null || GetCurrent(entry.trackIndex) != entry) continue;
                 entry.trackTime += delta * entry.TimeScale;
-                if (entry.loop)
-                {
-                    while (entry.trackTime >= entry.nextComplete && GetCurrent(entry.trackIndex) == entry)
-                    {
-                        entry.nextComplete += Length;
-                        if (Complete != null) Complete(entry);
-                    }
-                }
-                else if (entry.trackTime >= Length)
-                {
-                    try { if (Complete != null) Complete(entry); }
-                    finally { if (GetCurrent(entry.trackIndex) == entry) ClearTrack(entry.trackIndex); }
-                }
+                if (entry.trackTime < Length) continue;
+                try { if (Complete != null) Complete(entry); }
+                finally { if (GetCurrent(entry.trackIndex) == entry) ClearTrack(entry.trackIndex); }
             }
         }
     }
@@ -66,14 +56,12 @@ namespace Spine
     {
         internal readonly int trackIndex;
         internal readonly string animationName;
-        internal readonly bool loop;
-        internal float trackTime, nextComplete;
+        internal float trackTime;
 
-        internal TrackEntry(int trackIndex, string animationName, bool loop)
+        internal TrackEntry(int trackIndex, string animationName)
         {
             this.trackIndex = trackIndex;
             this.animationName = animationName;
-            this.loop = loop;
         }
 
         public float TimeScale { get; set; } = 1f;

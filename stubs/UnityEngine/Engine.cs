@@ -87,15 +87,12 @@ namespace UnityEngine
                 lock (posted) { if (posted.Count == 0) break; a = posted.Dequeue(); }
                 Guard(a);
             }
-            List<MonoBehaviour> live = Live();
-            foreach (MonoBehaviour mb in live)
+            foreach (MonoBehaviour mb in Live())
                 if (!mb.started && mb.isActiveAndEnabled) { mb.started = true; Call(mb, "Start"); }
             foreach (MonoBehaviour mb in Live())
                 if (mb.started && mb.isActiveAndEnabled) Call(mb, "Update");
             foreach (Coroutine co in coroutines.ToList())
                 if (!co.done && !co.endOfFrame && co.Ready()) Resume(co);
-            foreach (MonoBehaviour mb in Live())
-                if (mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
             foreach (Coroutine co in coroutines.ToList())
                 if (!co.done && co.endOfFrame) { co.endOfFrame = false; Resume(co); }
             coroutines.RemoveAll(c => c.done);
@@ -180,10 +177,9 @@ namespace UnityEngine
         {
             if (original.builder == null) throw new NotSupportedException("Instantiate needs a prefab made by a registered builder: " + original.name);
             GameObject copy = null;
-            foreach (GameObject g in Build(() => copy = original.builder())) if (g != copy) Activate(g);
+            List<GameObject> made = Build(() => copy = original.builder());
             copy.builder = original.builder;
-            if (copy.transform.parent == null && !roots.Contains(copy)) roots.Add(copy);
-            Activate(copy);
+            foreach (GameObject g in made) Activate(g);
             return copy;
         }
 
@@ -242,7 +238,6 @@ namespace UnityEngine
             {
                 StopCoroutines(mb);
                 if (mb.awoken && mb.enabled && c.gameObject.activeInHierarchy) Call(mb, "OnDisable");
-                if (mb.awoken) Call(mb, "OnDestroy");
             }
             c.gameObject.components.Remove(c);
             c.destroyed = true;
@@ -251,12 +246,7 @@ namespace UnityEngine
         static void KillTree(GameObject go)
         {
             foreach (Transform child in go.transform) KillTree(child.gameObject);
-            foreach (Component c in go.components)
-            {
-                MonoBehaviour mb = c as MonoBehaviour;
-                if (mb != null && mb.awoken) Call(mb, "OnDestroy");
-                c.destroyed = true;
-            }
+            foreach (Component c in go.components) c.destroyed = true;
             go.destroyed = true;
         }
 
@@ -358,13 +348,11 @@ namespace UnityEngine
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done, endOfFrame;
-        object waitFor;
         float resumeAt;
         int resumeFrame;
 
         internal void Wait(object y)
         {
-            waitFor = y;
             resumeFrame = Engine.frame + 1;
             WaitForSeconds w = y as WaitForSeconds;
             resumeAt = w != null ? Engine.time + w.seconds : 0;
@@ -373,11 +361,7 @@ namespace UnityEngine
 
         internal bool Ready()
         {
-            if (Engine.frame < resumeFrame || Engine.time < resumeAt - 1e-4f) return false;
-            Coroutine other = waitFor as Coroutine;
-            if (other != null) return other.done;
-            AsyncOperation op = waitFor as AsyncOperation;
-            return op == null || op.isDone;
+            return Engine.frame >= resumeFrame && Engine.time >= resumeAt - 1e-4f;
         }
     }
 

@@ -11,7 +11,7 @@ namespace UnityEngine
     {
         public AudioClip clip;
         public bool loop, mute;
-        public float pitch = 1, volume = 1;
+        public float pitch = 1;
         bool playing;
         float startTime;
 

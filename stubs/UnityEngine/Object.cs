@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): objects, components, the transform hierarchy and the
-// lifecycle calls (Awake, OnEnable, OnDisable, OnDestroy) that Engine's frame loop makes.
+// lifecycle calls (Awake, OnEnable, OnDisable) that Engine's frame loop makes.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -157,7 +157,6 @@ namespace UnityEngine
         internal bool awoken, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public void StopAllCoroutines() { Engine.StopCoroutines(this); }
         public static void print(object message) { Debug.Log(message); }
     }
 
@@ -187,11 +186,7 @@ namespace UnityEngine
             set { localPosition = up == null ? value : value - up.position; }
         }
 
-        public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
         public Transform root { get { return up == null ? this : up.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
-        public Transform Find(string childName) { return children.FirstOrDefault(c => c.name == childName); }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
     }
 }

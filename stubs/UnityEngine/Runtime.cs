@@ -17,7 +17,6 @@ namespace UnityEngine
     {
         public static float deltaTime { get { return Engine.FrameTime; } }
         public static float time { get { return Engine.time; } }
-        public static int frameCount { get { return Engine.frame; } }
     }
 
     public static class Random
@@ -34,13 +33,11 @@ namespace UnityEngine
 
         public static int Range(int min, int max) { return max <= min ? min : Rng.Next(min, max); }
         public static float Range(float min, float max) { return min + (float)Rng.NextDouble() * (max - min); }
-        public static float value { get { return (float)Rng.NextDouble(); } }
     }
 
     public static class Debug
     {
         public static void Log(object message) { Console.Error.WriteLine(message); }
-        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
         public static void LogException(Exception e) { Console.Error.WriteLine("Exception: " + e); }
     }
@@ -74,7 +71,6 @@ namespace UnityEngine
         public static string GetString(string key, string defaultValue = "") { object v; return Prefs.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
         public static void SetInt(string key, int value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value); }
-        public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
         public static void DeleteAll() { Prefs.Clear(); Save(); }
     }
 
