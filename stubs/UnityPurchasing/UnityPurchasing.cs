@@ -7,14 +7,10 @@ using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
-    public enum ProductType { Consumable, NonConsumable, Subscription }
-    public enum PurchaseProcessingResult { Complete, Pending }
-    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
-    public enum PurchaseFailureReason
-    {
-        PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid,
-        UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown,
-    }
+    public enum ProductType { Consumable, NonConsumable }
+    public enum PurchaseProcessingResult { Complete }
+    public enum InitializationFailureReason { PurchasingUnavailable }
+    public enum PurchaseFailureReason { PaymentDeclined }
 
     public interface IStoreListener
     {
@@ -46,11 +42,11 @@ namespace UnityEngine.Purchasing
 
         ConfigurationBuilder() { }
 
-        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
+        public static ConfigurationBuilder Instance(IPurchasingModule module) { return new ConfigurationBuilder(); }
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            if (products.All(p => p.id != id)) products.Add(new ProductDefinition(id, type));
+            products.Add(new ProductDefinition(id, type));
             return this;
         }
     }
@@ -102,11 +98,7 @@ namespace UnityEngine.Purchasing
         {
             Debug.Log("UnityPurchasing.Initialize: " + builder.products.Count + " products (billing stand-in)");
             var store = new Store(listener, builder.products);
-            Engine.Post(() =>
-            {
-                if (builder.products.Count == 0) listener.OnInitializeFailed(InitializationFailureReason.NoProductsAvailable);
-                else listener.OnInitialized(store, store);
-            });
+            Engine.Post(() => listener.OnInitialized(store, store));
         }
 
         sealed class Store : IStoreController, IExtensionProvider
@@ -123,13 +115,6 @@ namespace UnityEngine.Purchasing
 
             public void InitiatePurchase(Product product)
             {
-                if (product == null) { Debug.LogError("InitiatePurchase: product is null"); return; }
-                if (products.WithID(product.definition.id) == null)
-                {
-                    Debug.Log("InitiatePurchase " + product.definition.id + ": unknown product");
-                    Engine.Post(() => listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable));
-                    return;
-                }
                 if (TestPaysNextPurchase)
                 {
                     TestPaysNextPurchase = false;
