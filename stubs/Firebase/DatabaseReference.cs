@@ -51,12 +51,9 @@ namespace Firebase.Database
         {
             try
             {
-                lock (Db.Gate)
-                {
-                    var result = transaction(new MutableData(Key, Db.Get(Path)));
-                    if (result != null && result.IsSuccess) Db.Write(Path, new[] { Pair(Path, JsonTree.Copy(result.Data?.Node)) });
-                    return Task.FromResult(Snapshot());
-                }
+                var result = transaction(new MutableData(Key, Db.Get(Path)));
+                if (result != null && result.IsSuccess) Db.Write(Path, new[] { Pair(Path, JsonTree.Copy(result.Data?.Node)) });
+                return Task.FromResult(Snapshot());
             }
             catch (Exception e) { return Task.FromException<DataSnapshot>(e); }
         }

@@ -1,21 +1,18 @@
 // Stand-in replacement of Firebase Authentication (Firebase.Auth): signing in with any credential succeeds
-// at once as the one local user named by env GAME_USER_ID, GAME_USER_NAME, GAME_USER_EMAIL.
-using System;
+// at once as the one local user the Play Games stand-in names (env GAME_USER_ID, GAME_USER_NAME, GAME_USER_EMAIL).
 using System.Threading.Tasks;
 
 namespace Firebase.Auth
 {
     public class Credential
     {
-        internal Credential(string provider, string idToken, string accessToken) { Provider = provider; IdToken = idToken; AccessToken = accessToken; }
+        internal Credential(string provider) { Provider = provider; }
         public string Provider { get; }
-        internal string IdToken { get; }
-        internal string AccessToken { get; }
     }
 
     public static class GoogleAuthProvider
     {
-        public static Credential GetCredential(string idToken, string accessToken) => new Credential("google.com", idToken, accessToken);
+        public static Credential GetCredential(string idToken, string accessToken) => new Credential("google.com");
     }
 
     public class FirebaseUser
@@ -35,15 +32,9 @@ namespace Firebase.Auth
 
         public Task<FirebaseUser> SignInWithCredentialAsync(Credential credential)
         {
-            if (credential == null) return Task.FromException<FirebaseUser>(new ArgumentNullException(nameof(credential)));
-            CurrentUser = new FirebaseUser(Env("GAME_USER_ID", "local-user"), Env("GAME_USER_NAME", "Player"), Env("GAME_USER_EMAIL", "player@localhost"));
+            var user = new GooglePlayGames.PlayGamesLocalUser();
+            CurrentUser = new FirebaseUser(user.id, user.userName, user.Email);
             return Task.FromResult(CurrentUser);
-        }
-
-        static string Env(string name, string fallback)
-        {
-            var v = Environment.GetEnvironmentVariable(name);
-            return string.IsNullOrEmpty(v) ? fallback : v;
         }
     }
 }

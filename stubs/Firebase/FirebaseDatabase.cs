@@ -33,21 +33,15 @@ namespace Firebase.Database
         public DatabaseReference RootReference => new DatabaseReference(this, new string[0]);
         public DatabaseReference GetReference(string path) => new DatabaseReference(this, JsonTree.Split(path));
 
-        internal readonly object Gate = new object();  // writes, reads and events may come from task continuations
-
         /// A copy of the data at a path (tree form), null for no data.
         internal object Get(string[] segs)
         {
-            lock (Gate) { var n = JsonTree.Get(root, segs); return n is Dictionary<string, object> d && d.Count == 0 ? null : JsonTree.Copy(n); }
+            var n = JsonTree.Get(root, segs);
+            return n is Dictionary<string, object> d && d.Count == 0 ? null : JsonTree.Copy(n);
         }
 
         /// Writes node (tree form, null removes) at each path, then saves and raises events once.
         internal void Write(string[] basePath, IEnumerable<KeyValuePair<string[], object>> writes)
-        {
-            lock (Gate) WriteLocked(basePath, writes);
-        }
-
-        void WriteLocked(string[] basePath, IEnumerable<KeyValuePair<string[], object>> writes)
         {
             foreach (var w in writes) Put(w.Key, w.Value);
             if (file != null)
@@ -94,16 +88,14 @@ namespace Firebase.Database
         {
             if (handler == null) return;
             var l = new Listener { Query = q, Kind = kind, Handler = handler };
-            lock (Gate) { listeners.Add(l); Raise(l, true); }
+            listeners.Add(l);
+            Raise(l, true);
         }
 
         internal void Unlisten(Query q, Kind kind, Delegate handler)
         {
-            lock (Gate)
-            {
-                int i = listeners.FindLastIndex(l => l.Kind == kind && Equals(l.Handler, handler) && l.Query.Spec == q.Spec);
-                if (i >= 0) listeners.RemoveAt(i);
-            }
+            int i = listeners.FindLastIndex(l => l.Kind == kind && Equals(l.Handler, handler) && l.Query.Spec == q.Spec);
+            if (i >= 0) listeners.RemoveAt(i);
         }
 
         void Raise(Listener l, bool first)

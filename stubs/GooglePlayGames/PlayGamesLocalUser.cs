@@ -11,13 +11,10 @@ namespace GooglePlayGames
         public string id => Env("GAME_USER_ID", "local-user");
         public string userName => Env("GAME_USER_NAME", "Player");
         public string Email => Env("GAME_USER_EMAIL", "player@localhost");
-        public bool authenticated { get; private set; }
-
         public string GetIdToken() => "local-id-token." + id;
 
         public void Authenticate(Action<bool> callback)
         {
-            authenticated = true;
             if (PlayGamesPlatform.DebugLogEnabled) UnityEngine.Debug.Log("PlayGames sign-in as " + id + " (" + userName + ")");
             if (callback != null) global::UnityMainThreadDispatcher.Instance().Enqueue(() => callback(true));
         }
