@@ -36,7 +36,7 @@ public static class GamePlayer
             case "online": Engine.Online = true; break;
             case "offline": Engine.Online = false; break;
             case "press":
-                GameObject pressed = FindObject(words[1]);
+                GameObject pressed = GameObject.Find(words[1]);
                 if (!pressed || words.Length < 3) output = "No active object " + words[1];
                 else Engine.OnLoop(() => { UIEventListener l = pressed.GetComponent<UIEventListener>(); if (l != null && l.onPress != null) l.onPress(pressed, words[2] == "down"); });
                 break;
@@ -46,16 +46,11 @@ public static class GamePlayer
         return output;
     }
 
-    static GameObject FindObject(string name)
-    {
-        return Engine.ActiveObjects().FirstOrDefault(g => g.name == name);
-    }
-
     /// <summary>A tap on a button wired to a public method of the named object or component type.</summary>
     static string Tap(string[] words)
     {
         if (words.Length < 2) return "Usage: <object> <Method> [args]";
-        GameObject go = FindObject(words[0]);
+        GameObject go = GameObject.Find(words[0]);
         IEnumerable<Component> candidates = go ? go.GetComponents<Component>() : Engine.ActiveObjects().SelectMany(g => g.GetComponents<Component>()).Where(c => c.GetType().Name == words[0]);
         foreach (Component c in candidates)
             foreach (MethodInfo m in c.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
@@ -85,8 +80,8 @@ public static class GamePlayer
         if (type == typeof(string)) return w;
         if (type == typeof(bool)) return bool.Parse(w);
         if (type.IsEnum) return Enum.Parse(type, w);
-        if (type == typeof(GameObject)) return FindObject(w) ?? throw new ArgumentException("no active object " + w);
-        if (typeof(Component).IsAssignableFrom(type)) return FindObject(w)?.GetComponent(type) ?? throw new ArgumentException("no " + type.Name + " on " + w);
+        if (type == typeof(GameObject)) return GameObject.Find(w) ?? throw new ArgumentException("no active object " + w);
+        if (typeof(Component).IsAssignableFrom(type)) return GameObject.Find(w)?.GetComponent(type) ?? throw new ArgumentException("no " + type.Name + " on " + w);
         return System.Convert.ChangeType(w, type, CultureInfo.InvariantCulture);
     }
 

@@ -59,7 +59,7 @@ static class ShopPrefabs
     }
 
     // One row of the skin list: number, skin picture, the select button with its check mark, or the
-    // achievement text (rows 12-14 with the store button).
+    // achievement text with the store button (SkinItem answers that button on rows 12-14 only).
     static GameObject SkinItem()
     {
         GameObject go = Obj("SkinItem");
