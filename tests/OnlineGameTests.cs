@@ -9,16 +9,13 @@ static class Online
 {
     public static void Start(bool keepData = false) { Session.Start(offline: false, keepData: keepData); }
 
-    public static DatabaseReference Me { get { return FirebaseDatabase.DefaultInstance.GetReference("Users").Child("local-user"); } }
-
-    public static object Get(string path) { return Me.Child(path).GetValueAsync().Result.Value; }
 
     /// <summary>A registered user with these item counts, starting a single game.</summary>
     public static void SingleGameWithItems(int count)
     {
         Start();
         Session.Do("TutorialController TutoEnd");
-        Me.Child("item/item").SetValueAsync(new[] { "hammer", "magicstick", "undo" }.ToDictionary(k => k, k => (object)count));
+        FirebaseDatabase.DefaultInstance.GetReference(Session.Me + "item/item").SetValueAsync(new[] { "hammer", "magicstick", "undo" }.ToDictionary(k => k, k => (object)count));
         Start(keepData: true);
         Session.Do("MainUIManager PlayModeViewOpen", "PlayMode SinglePlayClick");
     }
@@ -35,16 +32,16 @@ public class OnlineGameTests
         Assert.Equal(2, Game.Board.boardCell[1].number);
         Session.Do("ItemManager ItemButtonClick UndoButton");
         Assert.Equal(new[] { 2, 0, 8, 0, 4 }, Game.Numbers.Take(5));
-        Assert.Equal(0L, Online.Get("item/item/undo"));
+        Assert.Equal(0L, Session.Db(Session.Me + "item/item/undo"));
         Assert.Equal("0", Game.Label("UndoCount"));
 
         Session.Do("ItemManager ItemButtonClick X2Button", "Cell4 CellClick");
         Assert.Equal(8, Game.Board.boardCell[4].number);
         Session.Do("ItemManager ItemButtonClick HammerButton", "Cell2 CellClick");
         Assert.Equal(0, Game.Board.boardCell[2].number);
-        Assert.Equal(0L, Online.Get("item/item/magicstick"));
-        Assert.Equal(0L, Online.Get("item/item/hammer"));
-        Assert.Equal(3L, Online.Get("useditemCount"));
+        Assert.Equal(0L, Session.Db(Session.Me + "item/item/magicstick"));
+        Assert.Equal(0L, Session.Db(Session.Me + "item/item/hammer"));
+        Assert.Equal(3L, Session.Db(Session.Me + "useditemCount"));
 
         Session.Do("ItemManager ItemButtonClick HammerButton");
         Assert.Contains("ShopTitle", Session.Screen);
@@ -87,17 +84,17 @@ public class OnlineGameTests
         Online.SingleGameWithItems(0);
         Game.Lay(Game.Stuck.Select(n => n * 2048).ToArray());
         Session.Do("Cell0 CellClick", "RemoveRestart CancelClick");
-        Assert.Equal(true, Online.Get("skin/skin/skin1"));
-        Assert.Equal(true, Online.Get("skin/skin/skin4"));
-        Assert.Equal(true, Online.Get("skin/skin/skin5"));
-        Assert.Equal(false, Online.Get("skin/skin/skin2"));
+        Assert.Equal(true, Session.Db(Session.Me + "skin/skin/skin1"));
+        Assert.Equal(true, Session.Db(Session.Me + "skin/skin/skin4"));
+        Assert.Equal(true, Session.Db(Session.Me + "skin/skin/skin5"));
+        Assert.Equal(false, Session.Db(Session.Me + "skin/skin/skin2"));
 
         int drawn = Game.Board.getkeyCnt + Game.Board.getundoCnt + Game.Board.getmagicstickCnt + Game.Board.gethammerCnt;
         Assert.Equal(Math.Min(3, Game.Board.getItemList.Count), drawn);
         int keys = Game.Board.getkeyCnt, undos = Game.Board.getundoCnt;
         Session.Do("RankGameOverView GetItemAds");
-        Assert.Equal(5L + keys, Online.Get("key"));
-        Assert.Equal((long)undos, Online.Get("item/item/undo"));
+        Assert.Equal(5L + keys, Session.Db(Session.Me + "key"));
+        Assert.Equal((long)undos, Session.Db(Session.Me + "item/item/undo"));
         Assert.Equal(undos.ToString(), Game.Label("UndoCount"));
 
         Session.Do("RankGameOverView GoHome");

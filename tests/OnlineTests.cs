@@ -9,21 +9,7 @@ using Xunit;
 
 public class OnlineTests
 {
-    const string Me = "Users/local-user/";
-
-    static object Db(string path) { return FirebaseDatabase.DefaultInstance.GetReference(path).GetValueAsync().Result.Value; }
-
     static FirebaseManager Fm { get { return Singleton<FirebaseManager>.Instance; } }
-
-    /// <summary>Runs the action with Debug.Log captured and returns what was logged.</summary>
-    static string Logged(Action run)
-    {
-        TextWriter old = Console.Error;
-        StringWriter log = new StringWriter();
-        Console.SetError(log);
-        try { run(); } finally { Console.SetError(old); }
-        return log.ToString();
-    }
 
     static int Count(string text, string part) { return text.Split(part).Length - 1; }
 
@@ -38,18 +24,18 @@ public class OnlineTests
     {
         Session.Start(offline: false);
         Assert.Contains("Dot0 [playmode_checkon]", Session.Screen);
-        Assert.Equal(5L, Db(Me + "key"));
+        Assert.Equal(5L, Session.Db(Session.Me + "key"));
         Session.Do("TutorialController TutoEnd");
         Session.User.userSingleHighScore = 321;
         GameDatabase.GetInstance().SaveData();
-        FirebaseDatabase.DefaultInstance.GetReference(Me + "key").SetValueAsync(3);
+        FirebaseDatabase.DefaultInstance.GetReference(Session.Me + "key").SetValueAsync(3);
 
-        string log = Logged(() => { Session.Start(offline: false, keepData: true); Session.Do("MainUIManager OptionViewOpen", "back"); });
+        string log = Session.Logged(() => { Session.Start(offline: false, keepData: true); Session.Do("MainUIManager OptionViewOpen", "back"); });
         Assert.Contains("Title \"MAIN MENU\"", Session.Screen);
         Assert.DoesNotContain("Dot0", Session.Screen);
         Assert.Equal(3, Session.User.rankKey);
         Assert.Equal(321, Session.User.userSingleHighScore);
-        Assert.Equal(321L, Db(Me + "singlescore"));
+        Assert.Equal(321L, Session.Db(Session.Me + "singlescore"));
         Assert.Equal(1, Count(log, "BannerView.LoadAd"));
         Assert.Equal(1, Count(log, "InterstitialAd.LoadAd"));
         Assert.Equal(1, Count(log, "RewardBasedVideoAd.LoadAd"));
@@ -60,18 +46,18 @@ public class OnlineTests
     {
         Session.Start(offline: false);
         Session.Do("TutorialController TutoEnd", "MainUIManager OptionViewOpen");
-        string log = Logged(() => Session.Do("MainUIManager FaceBookLike"));
+        string log = Session.Logged(() => Session.Do("MainUIManager FaceBookLike"));
         Assert.Contains("OpenURL https://www.facebook.com/", log);
-        Assert.Equal(true, Db(Me + "skin/skin/skin7"));
+        Assert.Equal(true, Session.Db(Session.Me + "skin/skin/skin7"));
         Assert.Equal("true", Session.User.GetPossessSkin(7));
         Assert.DoesNotContain("NewSkin", Session.Screen);
         Session.Do("back");
         Assert.Contains("NewSkin [main_new]", Session.Screen);
 
         Session.Do("FirebaseManager SetUsedItemCount 49");
-        Assert.Equal(false, Db(Me + "skin/skin/skin9"));
+        Assert.Equal(false, Session.Db(Session.Me + "skin/skin/skin9"));
         Session.Do("FirebaseManager SetUsedItemCount 1");
-        Assert.Equal(true, Db(Me + "skin/skin/skin9"));
+        Assert.Equal(true, Session.Db(Session.Me + "skin/skin/skin9"));
     }
 
     [Fact]
@@ -81,35 +67,35 @@ public class OnlineTests
         File.WriteAllText(Path.Combine(Session.Data, "db.json"), "{\"Leaders\":{\"a\":{\"email\":\"a@x\",\"score\":50},\"b\":{\"email\":\"b@x\",\"score\":10},\"c\":{\"email\":\"c@x\",\"score\":90}}}");
         Session.Start(offline: false, keepData: true);
         Session.Do("TutorialController TutoEnd");
-        string log = Logged(() => Session.Start(offline: false, keepData: true));
+        string log = Session.Logged(() => Session.Start(offline: false, keepData: true));
         Assert.Matches("b@x - 10[^@]*a@x - 50[^@]*c@x - 90", log);
 
         Session.Do("Tok2Google SetBestScore {\"UserId\":{\"UserEvdeto1\":1},\"Old\":1}");
-        log = Logged(() => Session.Do("Tok2Google SetBestScore {\"UserId\":{\"UserEvdeto2\":2}}", "Tok2Google GetBestScore", "Tok2Google AddScore"));
-        Assert.Null(Db("BestScore/Old"));
+        log = Session.Logged(() => Session.Do("Tok2Google SetBestScore {\"UserId\":{\"UserEvdeto2\":2}}", "Tok2Google GetBestScore", "Tok2Google AddScore"));
+        Assert.Null(Session.Db("BestScore/Old"));
         Assert.Contains("{\"UserEvdeto2\":2}", log);
         Assert.Contains("Has Evdeto2", log);
         Assert.Contains("invalid score or email.", log);
-        Assert.Equal(3L, ((IDictionary)Db("Leaders")).Count);
+        Assert.Equal(3L, ((IDictionary)Session.Db("Leaders")).Count);
 
-        FirebaseDatabase.DefaultInstance.GetReference(Me + "key").SetValueAsync(1);
+        FirebaseDatabase.DefaultInstance.GetReference(Session.Me + "key").SetValueAsync(1);
         Session.Do("FirebaseManager UserInfoSend");
-        Assert.Equal(5L, Db(Me + "key"));
+        Assert.Equal(5L, Session.Db(Session.Me + "key"));
     }
 
     [Fact]
     public void RegistrationWritesEveryFieldWithTheTypesUserDataReads()
     {
         Session.Start(offline: false);
-        var user = (Dictionary<string, object>)Db("Users/local-user");
+        var user = (Dictionary<string, object>)Session.Db("Users/local-user");
         Assert.Equal("adPlay country countrycode googleEmail googleName googleToken inuseskin isAdBlock item key languagecode number rankgameplay replay replayNumber score singlenumber singlescore skin ticketDatetime useditemCount",
             string.Join(" ", user.Keys.OrderBy(k => k, StringComparer.Ordinal)));
         foreach (string n in new[] { "adPlay", "inuseskin", "number", "rankgameplay", "score", "singlenumber", "singlescore", "useditemCount" })
             Assert.Equal(0L, user[n]);
         Assert.Equal(5L, user["key"]);
         Assert.Equal(false, user["isAdBlock"]);
-        Assert.Equal(new object[] { 0L, 0L, 0L }, ((Dictionary<string, object>)Db(Me + "item/item")).Values);
-        var skins = (Dictionary<string, object>)Db(Me + "skin/skin");
+        Assert.Equal(new object[] { 0L, 0L, 0L }, ((Dictionary<string, object>)Session.Db(Session.Me + "item/item")).Values);
+        var skins = (Dictionary<string, object>)Session.Db(Session.Me + "skin/skin");
         Assert.Equal(15, skins.Count);
         Assert.Equal(new[] { "skin0" }, skins.Where(s => (bool)s.Value).Select(s => s.Key));
 
@@ -131,8 +117,8 @@ public class OnlineTests
     {
         Session.Start(offline: false);
         Run(Fm.ConsumeItem("undo"));
-        Assert.Equal(0L, Db(Me + "item/item/undo"));
-        Assert.Equal(0L, Db(Me + "useditemCount"));
+        Assert.Equal(0L, Session.Db(Session.Me + "item/item/undo"));
+        Assert.Equal(0L, Session.Db(Session.Me + "useditemCount"));
         Assert.Equal("0", Session.User.userHasItemDic["undo"]);
     }
 
@@ -141,19 +127,19 @@ public class OnlineTests
     {
         Session.Start(offline: false);
         for (int i = 0; i < 4; i++) Run(Fm.CheckAdsPlayCount());
-        Assert.Equal(4L, Db(Me + "adPlay"));
-        Assert.Equal(false, Db(Me + "skin/skin/skin6"));
+        Assert.Equal(4L, Session.Db(Session.Me + "adPlay"));
+        Assert.Equal(false, Session.Db(Session.Me + "skin/skin/skin6"));
         Run(Fm.CheckAdsPlayCount());
-        Assert.Equal(5L, Db(Me + "adPlay"));
-        Assert.Equal(true, Db(Me + "skin/skin/skin6"));
+        Assert.Equal(5L, Session.Db(Session.Me + "adPlay"));
+        Assert.Equal(true, Session.Db(Session.Me + "skin/skin/skin6"));
         Assert.True(Fm.isNewSkin);
         Run(Fm.CheckAdsPlayCount());
-        Assert.Equal(5L, Db(Me + "adPlay"));
+        Assert.Equal(5L, Session.Db(Session.Me + "adPlay"));
 
         Fm.isNewSkin = false;
         Session.User.userSkinInfoDic["skin8"] = "true";
         Run(Fm.SkinAchieveRegistor(8));
-        Assert.Equal(false, Db(Me + "skin/skin/skin8"));
+        Assert.Equal(false, Session.Db(Session.Me + "skin/skin/skin8"));
         Assert.False(Fm.isNewSkin);
     }
 }

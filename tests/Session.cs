@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using Firebase.Database;
 using UnityEngine;
 using Xunit;
 
@@ -37,4 +38,20 @@ static class Session
     public static string Screen { get { return GamePlayer.Screen(); } }
 
     public static UserData User { get { return Singleton<FirebaseManager>.Instance.mUserData; } }
+
+    /// <summary>The signed-in user's record in the database.</summary>
+    public const string Me = "Users/local-user/";
+
+    /// <summary>The value the database holds at a path, as Firebase gives it (null for no data).</summary>
+    public static object Db(string path) { return FirebaseDatabase.DefaultInstance.GetReference(path).GetValueAsync().Result.Value; }
+
+    /// <summary>Runs the action and returns what the game logged meanwhile.</summary>
+    public static string Logged(Action run)
+    {
+        TextWriter old = Console.Error;
+        StringWriter log = new StringWriter();
+        Console.SetError(log);
+        try { run(); } finally { Console.SetError(old); }
+        return log.ToString();
+    }
 }

@@ -23,11 +23,7 @@ static class Shop
     /// <summary>Types the lines and returns what the game logged meanwhile.</summary>
     public static string Logged(params string[] lines)
     {
-        TextWriter err = Console.Error;
-        StringWriter log = new StringWriter();
-        Console.SetError(log);
-        try { Session.Do(lines); } finally { Console.SetError(err); }
-        return log.ToString();
+        return Session.Logged(() => Session.Do(lines));
     }
 
     /// <summary>The grid cell of a day: Sunday-first column of the 1st, plus the day.</summary>
