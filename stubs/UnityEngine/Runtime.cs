@@ -142,6 +142,8 @@ namespace UnityEngine
     /// <summary>Writes the public and [SerializeField] fields of [Serializable] classes, as Unity does.</summary>
     public static class JsonUtility
     {
+        static readonly JsonSerializerOptions Relaxed = new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
         public static string ToJson(object obj, bool prettyPrint = false)
         {
             if (obj == null) return "";
@@ -185,7 +187,7 @@ namespace UnityEngine
 
         static void WriteValue(StringBuilder sb, object v, Type type, bool pretty, int depth)
         {
-            if (type == typeof(string)) { sb.Append(JsonSerializer.Serialize((string)v ?? "", new JsonSerializerOptions { Encoder = System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping })); return; }
+            if (type == typeof(string)) { sb.Append(JsonSerializer.Serialize((string)v ?? "", Relaxed)); return; }
             if (type == typeof(bool)) { sb.Append((bool)v ? "true" : "false"); return; }
             if (type.IsEnum) { sb.Append(Convert.ToInt64(v)); return; }
             if (type.IsPrimitive) { sb.Append(Convert.ToString(v, CultureInfo.InvariantCulture)); return; }
