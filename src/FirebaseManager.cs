@@ -573,15 +573,16 @@ public class FirebaseManager : Singleton<FirebaseManager> {
 
     #region Skin Inuse
     public void SelectInUseSkinNumber(int skinNum) {
+        Task _skinTask = Task.CompletedTask;
         if (Application.internetReachability == NetworkReachability.NotReachable) {
             mUserData.userInUseSkin = skinNum;
 
             GameDatabase.GetInstance().SaveData();
-            return;
+        } else {
+            mDatabaseRef = FirebaseDatabase.DefaultInstance.GetReference("Users");
+            _skinTask = mDatabaseRef.Child(gId).Child(CROSSINUSESKIN).SetValueAsync(skinNum);
         }
-
-        mDatabaseRef = FirebaseDatabase.DefaultInstance.GetReference("Users");
-        mDatabaseRef.Child(gId).Child(CROSSINUSESKIN).SetValueAsync(skinNum).ContinueWith(task => {
+        _skinTask.ContinueWith(task => {
             if (task.IsCompleted) {
                 Scene mainScene = SceneManager.GetActiveScene();
                 if (mainScene.name.Equals("MainScene")) {

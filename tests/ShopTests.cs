@@ -197,9 +197,14 @@ public class SkinTests
         Assert.Contains("Tile0 [skin_2]", Session.Screen);
         Assert.DoesNotContain("SkinCountLabel", Session.Screen);
 
-        Game.StartSingle();
+        Session.Start();
+        Session.Do("TutorialController TutoEnd", "MainUIManager SkinViewOpen", "SkinView CloseSkinView");
+        Assert.Contains("MAIN MENU", Session.Screen);
+        Assert.DoesNotContain("SkinCountLabel", Session.Screen);
         Session.User.userSkinInfoDic["skin4"] = "true";
-        Session.Do("GameViewController SkinChangeViewOpen", "SkinItem4 SelectSkinClick", "SkinView CloseSkinView");
+        Session.Do("MainUIManager PlayModeViewOpen", "PlayMode SinglePlayClick", "GameViewController SkinChangeViewOpen", "SkinItem4 SelectSkinClick", "SkinView CloseSkinView");
+        Assert.Contains("Tile0 [skin_4]", Session.Screen);
+        Assert.DoesNotContain("SkinCountLabel", Session.Screen);
         Assert.Contains("\"inuseskin\":4", AesEncrypt.Instance.DecryptStringFromBytes_Aes(File.ReadAllBytes(Session.SaveFile)));
     }
 
