@@ -154,9 +154,6 @@ public class ItemManager : MonoSingletonBase<ItemManager>
         }
         else
         {
-            // Set before the undo checks, so the early returns below leave it true and the next
-            // click takes the cancel branch.
-            isUseItem = true;
             ResetRingSpr();
             
             if(undoCount <= 0 && t == ItemType.BACKUP)
@@ -180,6 +177,8 @@ public class ItemManager : MonoSingletonBase<ItemManager>
                 return;
             }
 
+            // Set after the undo checks, so only an armed item makes the next tap an item use.
+            isUseItem = true;
             BoardCellManager.Instance.selectItemType = t;
 
             switch (t)

@@ -27,6 +27,10 @@ public class OnlineGameTests
     public void ItemsUndoDoubleAndRemoveEachSpendingOneInTheDatabase()
     {
         Online.SingleGameWithItems(1);
+        Game.Lay(2, 2);
+        Session.Do("ItemManager ItemButtonClick UndoButton", "Cell0 CellClick");
+        Assert.Equal(new[] { 4, 0 }, Game.Numbers.Take(2));
+        Assert.Equal(1L, Session.Db(Session.Me + "item/item/magicstick"));
         Game.Lay(2, 0, 8, 0, 4);
         Session.Do("Cell1 CellClick");
         Assert.Equal(2, Game.Board.boardCell[1].number);
