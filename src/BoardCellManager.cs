@@ -144,6 +144,10 @@ public class BoardCellManager : MonoSingletonBase<BoardCellManager> {
             comboSK.gameObject.SetActive(true);
         comboSK.state.SetAnimation(0, comboStr, false).TimeScale = 2.5f;
 
+        // The handlers are added on the first combo only and stay on the state for the later ones.
+        if (isSkeleton)
+            return;
+        isSkeleton = true;
         comboSK.state.Complete += delegate {
             comboSK.ClearState();
             comboSK.gameObject.SetActive(false);
@@ -387,6 +391,8 @@ public class BoardCellManager : MonoSingletonBase<BoardCellManager> {
     void MakeExpectEff(int _useSKin)
     {
         var eff = MakeExplodeEff(_useSKin);
+        if (expectEff != null)
+            Destroy(expectEff.gameObject);
         var prefab = GameObject.Instantiate(eff);
         expectEff = prefab.GetComponent<ParticleSystem>();
         var main = expectEff.main;
@@ -944,7 +950,7 @@ public class BoardCellManager : MonoSingletonBase<BoardCellManager> {
             arrayCell[bFind[2], bFind[3]].MoveCellTweenPosition(arrayCell[posX, posY].transform, MoveCellType.M_BOTTOMTOTOP);
         }
 
-        if (addVal > _findNum)
+        if (addMoveCnt > 0)
         {
             mUIManager.CountPlusUpdate();
             CopyArrayCell();

@@ -169,6 +169,8 @@ public class Cell : MonoBehaviour
     /// </summary>
     public void SetExplodeEffect(ParticleSystem _ex)
     {
+        if (explodeEff != null)
+            Destroy(explodeEff.gameObject);
         explodeEff = _ex;
         ParticleSystem.MainModule _exMaiModule = explodeEff.main;
 
@@ -184,6 +186,8 @@ public class Cell : MonoBehaviour
 
     public void SetTailEffect(ParticleSystem _t)
     {
+        if (tailEff != null)
+            Destroy(tailEff.gameObject);
         tailEff = _t;
         ParticleSystem.MainModule _tailMainModule = tailEff.main;
 

@@ -184,9 +184,9 @@ public class RankGameOverView : MonoBehaviour {
             StartCoroutine(Singleton<FirebaseManager>.Instance.AddRankAdmissionTicket(5));
             isMaxTicket = true;
         } else if (timeSpan.Minutes < 0) {
-            // Less than an hour past, the elapsed minutes are divided by addDateTime to get the
-            // ticket count. The cast to int drops any fraction.
-            float cntTicket = timeSpan.Minutes / -(Singleton<FirebaseManager>.Instance.addDateTime);
+            // Less than an hour past, the ticket that was due comes with one more for each
+            // addDateTime minutes elapsed since. The cast to int drops any fraction.
+            float cntTicket = 1 + timeSpan.Minutes / -(Singleton<FirebaseManager>.Instance.addDateTime);
             Debug.Log("minu : " + cntTicket);
 
             StartCoroutine(Singleton<FirebaseManager>.Instance.AddRankAdmissionTicket((int)cntTicket));
@@ -231,6 +231,7 @@ public class RankGameOverView : MonoBehaviour {
             playValueTimeLabel.gameObject.SetActive(false);
         } else {
             isMaxTicket = false;
+            playValueTimeLabel.gameObject.SetActive(true);
         } 
     }
 

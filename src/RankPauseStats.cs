@@ -39,7 +39,7 @@ public class RankPauseStats : MonoBehaviour {
             StartCoroutine(Singleton<FirebaseManager>.Instance.AddRankAdmissionTicket(5));
             isMaxTicket = true;
         } else if (timeSpan.Minutes < 0) {
-            float cntTicket = timeSpan.Minutes / -(Singleton<FirebaseManager>.Instance.addDateTime);
+            float cntTicket = 1 + timeSpan.Minutes / -(Singleton<FirebaseManager>.Instance.addDateTime);
             Debug.Log("minu : " + cntTicket);
             StartCoroutine(Singleton<FirebaseManager>.Instance.AddRankAdmissionTicket((int)cntTicket));
             isMaxTicket = true;

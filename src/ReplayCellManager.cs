@@ -49,6 +49,7 @@ public class ReplayCellManager : Singleton<ReplayCellManager>
     public int addMoveCnt = 0;
 
     bool isComboPlay = false;
+    bool isSkeleton = false;
 
     public int comboValue = 0;
 
@@ -393,8 +394,6 @@ public class ReplayCellManager : Singleton<ReplayCellManager>
         List<int> _tempListBottom = new List<int>();
         _tempListBottom = BottomFindNumber(posX, posY, _findNum);
 
-        // addVal is set to _findNum just before this point, so the snapshot check below never runs
-        // from here.
         addVal = _findNum;
         findX = posX;
         findY = posY;
@@ -457,7 +456,7 @@ public class ReplayCellManager : Singleton<ReplayCellManager>
             arrayCell[_tempListBottom[2], _tempListBottom[3]].MoveCellTweenPosition(arrayCell[posX, posY].transform, MoveCellType.M_BOTTOMTOTOP);
         }
 
-        if (addVal > _findNum)
+        if (addMoveCnt > 0)
         {
             CopyArrayCell();
             isBack = true;
@@ -590,8 +589,13 @@ public class ReplayCellManager : Singleton<ReplayCellManager>
         }
 
         comboSK.state.SetAnimation(0, comboStr, false).TimeScale = 2.5f;
-        // A new Complete handler is added on every call and never removed, so the handlers pile up
-        // on the same Spine state.
+        // The handlers are added on the first combo only and stay on the same Spine state for the
+        // later ones.
+        if (isSkeleton)
+        {
+            return;
+        }
+        isSkeleton = true;
         comboSK.state.Complete += delegate {
 
             comboSK.ClearState();

@@ -63,8 +63,8 @@ public class RestartView : MonoBehaviour
 
     /// <summary>
     /// userDateTime is parsed as the time the next ticket is due. If it is a day or more overdue,
-    /// all five tickets are added. If only minutes are overdue, one ticket is added per addDateTime
-    /// minutes. Otherwise the countdown is shown until the due time passes.
+    /// all five tickets are added. If only minutes are overdue, the due ticket is added with one more
+    /// per addDateTime minutes. Otherwise the countdown is shown until the due time passes.
     /// </summary>
     void CheckTicket()
     {
@@ -86,7 +86,7 @@ public class RestartView : MonoBehaviour
         {
             if (base1.Minutes < 0)
             {
-                float _val = base1.Minutes / -Singleton<FirebaseManager>.Instance.addDateTime;
+                float _val = 1 + base1.Minutes / -Singleton<FirebaseManager>.Instance.addDateTime;
                 Debug.Log("minu : " + _val);
                 StartCoroutine(Singleton<FirebaseManager>.Instance.AddRankAdmissionTicket((int)_val));
                 isMaxTicket = true;
@@ -137,6 +137,7 @@ public class RestartView : MonoBehaviour
         else
         {
             isMaxTicket = false;
+            playValueTimeLabel.gameObject.SetActive(true);
         }
     }
 

@@ -259,10 +259,10 @@ public class RankRuleTests
     }
 
     [Fact]
-    public void TicketsRefillOneWhenDueOnePerTenMinutesPastAndAllAfterAnHourWithinZeroToFive()
+    public void TicketsRefillTheDueOneAndOnePerTenMinutesPastAndAllAfterAnHourWithinZeroToFive()
     {
         Rank.Start(Rank.Me(0, 0, key: 2, due: DateTime.Now.AddMinutes(8)));
-        int[] added = new[] { -0.02, -25, -61 }.Select(minutes =>
+        int[] added = new[] { -0.02, -5, -15, -61 }.Select(minutes =>
         {
             Session.User.rankKey = 2;
             Session.User.userDateTime = DateTime.Now.AddMinutes(minutes).ToString();
@@ -270,7 +270,7 @@ public class RankRuleTests
             Assert.Equal(Session.User.rankKey, Rank.Stored.GetProperty("key").GetInt32());
             return Session.User.rankKey - 2;
         }).ToArray();
-        Assert.Equal(new[] { 1, 2, 3 }, added);
+        Assert.Equal(new[] { 1, 1, 2, 3 }, added);
         Assert.Equal("5/5", Game.Label("TicketLabel"));
 
         Session.User.rankKey = 0;
@@ -279,6 +279,32 @@ public class RankRuleTests
         Assert.Equal(0, Session.User.rankKey);
         Assert.Equal(5, Rank.Stored.GetProperty("key").GetInt32());
         Assert.Contains("[MainScene]", Session.Screen);
+    }
+
+    [Fact]
+    public void TheRestartAndResultViewsAddATicketDueMinutesAgoAndShowTheCountdownAgainAfterAFullOpen()
+    {
+        Rank.StartGame();
+        Session.User.rankKey = 5;
+        Session.Do("UIManager ResetButtonClick");
+        Assert.DoesNotContain("RestartTicketTime", Session.Screen);
+        Session.Do("RestartView CloseView");
+        Session.User.rankKey = 2;
+        Session.User.userDateTime = DateTime.Now.AddMinutes(-5).ToString();
+        Session.Do("UIManager ResetButtonClick");
+        Assert.Equal(3, Rank.Stored.GetProperty("key").GetInt32());
+        Assert.Contains("RestartTicketTime", Session.Screen);
+
+        Session.Do("RestartView CloseView");
+        Session.User.rankKey = 5;
+        Rank.EndGame();
+        Assert.DoesNotContain("ResultTicketTime", Session.Screen);
+        Session.Do("RankGameOverView RestartRankMode");
+        Session.User.rankKey = 2;
+        Session.User.userDateTime = DateTime.Now.AddMinutes(-5).ToString();
+        Rank.EndGame();
+        Assert.Equal(3, Rank.Stored.GetProperty("key").GetInt32());
+        Assert.Matches("ResultTicketTime \"09:\\d\\d\"", Session.Screen);
     }
 
     [Fact]
