@@ -21,6 +21,17 @@ public class AdsManager : Singleton<AdsManager> {
 
 	private JSONObject adsJson;
 
+	// The rewarded video unit of the platform the game runs on.
+	private string adUnitVideoId {
+		get {
+			#if UNITY_IPHONE
+			return iod_adUnitVideoId;
+			#else
+			return android_adUnitVideoId;
+			#endif
+		}
+	}
+
 
 	// 전면배너 사용시 카운트
 	private static int interstitialCount = 0;
@@ -62,25 +73,33 @@ public class AdsManager : Singleton<AdsManager> {
 		
 	 	// 광고 객체 생성
 		this.rewardBasedVideo = RewardBasedVideoAd.Instance;
+		// The instance is shared, so each handler is taken off before it is added again.
 
 		// Called when an ad request has successfully loaded.
+		rewardBasedVideo.OnAdLoaded -= HandleRewardBasedVideoLoaded;
    		rewardBasedVideo.OnAdLoaded += HandleRewardBasedVideoLoaded;
 		// Called when an ad request failed to load.
+        rewardBasedVideo.OnAdFailedToLoad -= HandleRewardBasedVideoFailedToLoad;
         rewardBasedVideo.OnAdFailedToLoad += HandleRewardBasedVideoFailedToLoad;
         // Called when an ad is shown.
+        rewardBasedVideo.OnAdOpening -= HandleRewardBasedVideoOpened;
         rewardBasedVideo.OnAdOpening += HandleRewardBasedVideoOpened;
         // Called when the ad starts to play.
+        rewardBasedVideo.OnAdStarted -= HandleRewardBasedVideoStarted;
         rewardBasedVideo.OnAdStarted += HandleRewardBasedVideoStarted;
         // Called when the user should be rewarded for watching a video.
+        rewardBasedVideo.OnAdRewarded -= this.HandleRewardBasedVideoRewarded;
         rewardBasedVideo.OnAdRewarded += this.HandleRewardBasedVideoRewarded;
         // Called when the ad is closed.
+        rewardBasedVideo.OnAdClosed -= HandleRewardBasedVideoClosed;
         rewardBasedVideo.OnAdClosed += HandleRewardBasedVideoClosed;
         // Called when the ad click caused the user to leave the application.
+        rewardBasedVideo.OnAdLeavingApplication -= HandleRewardBasedVideoLeftApplication;
         rewardBasedVideo.OnAdLeavingApplication += HandleRewardBasedVideoLeftApplication;
 
 		AdRequest request = new AdRequest.Builder().Build();
 
-		rewardBasedVideo.LoadAd(request, android_adUnitVideoId);
+		rewardBasedVideo.LoadAd(request, adUnitVideoId);
 
 		Debug.Log("RequestRewardBasedVideo Call  -----");
 	}
@@ -110,7 +129,7 @@ public class AdsManager : Singleton<AdsManager> {
 		}
 
 		Debug.Log("rewardBasedVideo.IsLoaded : " + _type);
-		Debug.Log("adUnitVideoId : " + android_adUnitVideoId);
+		Debug.Log("adUnitVideoId : " + adUnitVideoId);
 
 		if (rewardBasedVideo.IsLoaded()) {
 			Debug.Log("Play Admob Show Video");
@@ -119,7 +138,7 @@ public class AdsManager : Singleton<AdsManager> {
 		} else if (!rewardBasedVideo.IsLoaded()) {
 			Debug.Log("No Show");
 			AdRequest request = new AdRequest.Builder().Build();
-			rewardBasedVideo.LoadAd(request, android_adUnitVideoId);
+			rewardBasedVideo.LoadAd(request, adUnitVideoId);
 
 			switch(adsVideoType) {
 				case "replay": {
@@ -240,7 +259,7 @@ public class AdsManager : Singleton<AdsManager> {
 		if(rewardBasedVideo.IsLoaded() == false) {
 			Debug.Log("Video is Close.. load go");
 			AdRequest request = new AdRequest.Builder().Build();
-			rewardBasedVideo.LoadAd(request, android_adUnitVideoId);
+			rewardBasedVideo.LoadAd(request, adUnitVideoId);
 		}
 
 
@@ -343,11 +362,13 @@ public class AdsManager : Singleton<AdsManager> {
 			Scene currentScene = SceneManager.GetActiveScene();
 			if (currentScene.name.Equals("GameScene")) {
 				MonoSingletonBase<BoardCellManager>.Instance.mUIManager.RestartViewOpen();
-				return;
 			}
-
+			return;
 		}
 
+		// None is made yet when the ads were first asked for offline.
+		if (interstitialAd == null)
+			RequestInterstitialAd();
 		if (!interstitialAd.IsLoaded()) {
 			AdRequest request = new AdRequest.Builder().Build();
 			interstitialAd.LoadAd(request);
@@ -374,6 +395,7 @@ public class AdsManager : Singleton<AdsManager> {
 	public void AdBannerClosed() {
 		Debug.Log("HandleOnAdClosed");
 		bannerView.Destroy();
+		bannerView = null;
 	}
 
 	public void HandleOnInterstitialAdClosed(object sender, EventArgs args)

@@ -1278,8 +1278,8 @@ public class FirebaseManager : Singleton<FirebaseManager> {
             bPaused = false;
 
             if(!isCallAds) {
-                isCallAds = true;
                 if (Application.internetReachability != NetworkReachability.NotReachable) {
+                    isCallAds = true;
                     Singleton<AdsManager>.Instance.RequestRewardBasedVideo();
                     Singleton<AdsManager>.Instance.InitAdmobBanner();
                     Singleton<AdsManager>.Instance.InitAdmobInterstitial();

@@ -186,13 +186,12 @@ public class MainUIManager : MonoSingletonBase<MainUIManager>
 
         if (!Singleton<FirebaseManager>.Instance.isCallAds)
         {
-            // The flag is set before the reachability check. An offline first call still marks ads
-            // as requested, and later calls skip the requests while the flag stays true.
-            Singleton<FirebaseManager>.Instance.isCallAds = true;
-
             //광고 호출
+            // The flag is set only once the ads are requested, so an offline call leaves them to a
+            // later call made online.
             if (Application.internetReachability != NetworkReachability.NotReachable)
             {
+                Singleton<FirebaseManager>.Instance.isCallAds = true;
                 Singleton<AdsManager>.Instance.InitAdmobBanner();
                 Singleton<AdsManager>.Instance.InitAdmobInterstitial();
                 Singleton<AdsManager>.Instance.RequestRewardBasedVideo();

@@ -12,6 +12,7 @@ public class ThreadManager : MonoBehaviour
 
     Thread thread;
     object lockObject = new object();
+    volatile bool isRunning = true;
 
     class Task
     {
@@ -33,7 +34,14 @@ public class ThreadManager : MonoBehaviour
 
     void Update()
     {
-        while (TaskQueue.Count > 0)
+        // Only the tasks queued before this frame's drain are taken, so a busy worker cannot keep
+        // the main thread here.
+        int count;
+        lock(lockObject)
+        {
+            count = TaskQueue.Count;
+        }
+        while (count-- > 0)
         {
             Task task;
             lock(lockObject)
@@ -43,10 +51,17 @@ public class ThreadManager : MonoBehaviour
         }
     }
 
+    void OnDestroy()
+    {
+        isRunning = false;
+        if (thread != null)
+            thread.Join();
+    }
+
 
     void RunThread()
     {
-        while (true)
+        while (isRunning)
         {
             lock(lockObject)
             {

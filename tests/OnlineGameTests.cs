@@ -75,10 +75,19 @@ public class OnlineGameTests
     }
 
     [Fact]
-    public void TheResetButtonWithoutAdBlockFallsBackToTheRestartView()
+    public void TheResetButtonWithoutAdBlockFallsBackToTheRestartViewAndAnAdBlockedInterstitialIsSkipped()
     {
         Online.SingleGameWithItems(0);
         Session.Do("UIManager ResetButtonClick");
+        Assert.Contains("RESTART?", Session.Screen);
+
+        FirebaseDatabase.DefaultInstance.GetReference(Session.Me + "isAdBlock").SetValueAsync(true);
+        Online.Start(keepData: true);
+        Assert.Equal("", Session.Do("MainUIManager ShowInterstitialAds"));
+        Assert.Contains("MAIN MENU", Session.Screen);
+
+        Game.StartSingle();
+        Assert.Equal("", Session.Do("online", "UIManager ResetButtonClick"));
         Assert.Contains("RESTART?", Session.Screen);
     }
 
