@@ -222,9 +222,10 @@ public class FirebaseManager : Singleton<FirebaseManager> {
 
     #region LocalStart
     IEnumerator LocalStart() {
-        yield return isWait1;
-        yield return isWait2;
-        yield return isWait3;
+        // The activity answers each locale call with a message, on a later frame.
+        while (!isWait1) yield return null;
+        while (!isWait2) yield return null;
+        while (!isWait3) yield return null;
 
         if (Application.internetReachability == NetworkReachability.NotReachable) {
             GameDatabase.GetInstance().LoadData();
@@ -369,6 +370,8 @@ public class FirebaseManager : Singleton<FirebaseManager> {
             if (task.IsCompleted && !task.IsCanceled && !task.IsFaulted) {
                 Firebase.Auth.FirebaseUser newUser = task.Result;
                 UnityMainThreadDispatcher.Instance().Enqueue(InitializeFirebaseDatabase());
+            } else {
+                Debug.LogError("Could not sign in to Firebase: " + task.Exception);
             }
         });
     }
@@ -584,16 +587,15 @@ public class FirebaseManager : Singleton<FirebaseManager> {
         }
         _skinTask.ContinueWith(task => {
             if (task.IsCompleted) {
-                Scene mainScene = SceneManager.GetActiveScene();
-                if (mainScene.name.Equals("MainScene")) {
-                    UnityMainThreadDispatcher.Instance().Enqueue((() => {
+                // The scene is asked for on the main thread, as the continuation may run on another.
+                UnityMainThreadDispatcher.Instance().Enqueue((() => {
+                    Scene mainScene = SceneManager.GetActiveScene();
+                    if (mainScene.name.Equals("MainScene")) {
                         MonoSingletonBase<MainUIManager>.Instance.MainViewOpen();
-                    }));
-                } else if (SceneManager.GetActiveScene().name.Equals("GameScene")) {
-                    UnityMainThreadDispatcher.Instance().Enqueue((() => {
+                    } else if (SceneManager.GetActiveScene().name.Equals("GameScene")) {
                         MonoSingletonBase<GameViewController>.Instance.CompletSkinChange();
-                    }));
-                }
+                    }
+                }));
             }
         });
     }
@@ -925,7 +927,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
 
             if(_cTask.IsCompleted) {
                 mUserData.usedItemCount = mUserData.usedItemCount + 1;
-                if(mUserData.usedItemCount > 50) {
+                if(mUserData.usedItemCount >= 50) {
                     this.StartCoroutine(SkinAchieveRegistor(9));
                 }
             }
@@ -1001,7 +1003,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
 
             uCalendar = BoardCellManager.selectDayDate.Value;
             cDay = uCalendar.Day + "day";
-            if (mUserData.userCalrendarJsonInfo[CROSSCARLENDARINFO] == null) {
+            if (mUserData.userCalrendarJsonInfo == null) {
                 var test1 = new JSONObject();
                 var test2 = new JSONObject();
                 var test3 = new JSONObject();
@@ -1009,8 +1011,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
                 test2.AddField(cMonth, test3);
                 test1.AddField(cYear, test2);
 
-                mUserData.userCalrendarJsonInfo = new JSONObject();
-                mUserData.userCalrendarJsonInfo.AddField(CROSSCARLENDARINFO, test1);
+                mUserData.userCalrendarJsonInfo = test1;
 
                 GameDatabase.GetInstance().SaveData();
                 UnityMainThreadDispatcher.Instance().Enqueue((() => {
@@ -1021,24 +1022,24 @@ public class FirebaseManager : Singleton<FirebaseManager> {
             }
 
             if (mUserData.userCalrendarJsonInfo.HasField(cYear)) {//Year
-                if (mUserData.userCalrendarJsonInfo.HasField(cMonth)) {//month
-                    if (mUserData.userCalrendarJsonInfo.HasField(cDay)) {//day
+                if (mUserData.userCalrendarJsonInfo[cYear].HasField(cMonth)) {//month
+                    if (mUserData.userCalrendarJsonInfo[cYear][cMonth].HasField(cDay)) {//day
                         int getScore = (int)mUserData.userCalrendarJsonInfo[cYear][cMonth][cDay].n;
                         if (_score > getScore) {
-                            mUserData.userCalrendarJsonInfo.RemoveField(cDay);
+                            mUserData.userCalrendarJsonInfo[cYear][cMonth].RemoveField(cDay);
                             mUserData.userCalrendarJsonInfo[cYear][cMonth].AddField(cDay, _score);
                         }
                     } else { //Add Day
                         mUserData.userCalrendarJsonInfo[cYear][cMonth].AddField(cDay, _score);
                     }
                 } else {//add month & day
-                    mUserData.userCalrendarJsonInfo[cYear].Add(cMonth);/*Create Month*/
+                    mUserData.userCalrendarJsonInfo[cYear].AddField(cMonth, new JSONObject());/*Create Month*/
                     mUserData.userCalrendarJsonInfo[cYear][cMonth].AddField(cDay, _score);
 
                 }
             } else {//add year & day
-                mUserData.userCalrendarJsonInfo.Add(cYear);
-                mUserData.userCalrendarJsonInfo[cYear].Add(cMonth);
+                mUserData.userCalrendarJsonInfo.AddField(cYear, new JSONObject());
+                mUserData.userCalrendarJsonInfo[cYear].AddField(cMonth, new JSONObject());
                 mUserData.userCalrendarJsonInfo[cYear][cMonth].AddField(cDay, _score);
             }
 
@@ -1115,7 +1116,11 @@ public class FirebaseManager : Singleton<FirebaseManager> {
         }
 
         if (Application.internetReachability == NetworkReachability.NotReachable) {
-            mUserData.userSingleHighScore = _score;
+            if (BoardCellManager.isRankMode) {
+                mUserData.userHighScore = _score;
+            } else {
+                mUserData.userSingleHighScore = _score;
+            }
             GameDatabase.GetInstance().SaveData();
             yield break;
         }
@@ -1141,17 +1146,18 @@ public class FirebaseManager : Singleton<FirebaseManager> {
             }
 
         } else if (!BoardCellManager.isRankMode) {
-            mUserData.userSingleHighScore = _score;
-            if (!BoardCellManager.isCalrendarPlay) {
-                GameDatabase.GetInstance().SaveData();
-            }
-
             if (_score > mUserData.userSingleHighScore) {
+                mDatabaseRef = FirebaseDatabase.DefaultInstance.GetReference("Users").Child(gId);
                 Task _scoreTask = mDatabaseRef.Child(CROSSSINGLESCORE).SetValueAsync(_score);
                 yield return WaitTask(_scoreTask);
                 if (_scoreTask.IsCompleted) {
                     mUserData.userSingleHighScore = _score;
                 }
+            }
+
+            mUserData.userSingleHighScore = _score;
+            if (!BoardCellManager.isCalrendarPlay) {
+                GameDatabase.GetInstance().SaveData();
             }
         }
     }
@@ -1168,7 +1174,11 @@ public class FirebaseManager : Singleton<FirebaseManager> {
         }
 
         if (Application.internetReachability == NetworkReachability.NotReachable) {
-            mUserData.userSingleHighNumber = _num;
+            if (BoardCellManager.isRankMode) {
+                mUserData.userHighNumber = _num;
+            } else {
+                mUserData.userSingleHighNumber = _num;
+            }
             GameDatabase.GetInstance().SaveData();
             yield break;
         }

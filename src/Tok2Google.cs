@@ -62,9 +62,12 @@ public class Tok2Google : MonoBehaviour
 
     void Update()
     {
-        while (ExecuteOnMainThread.Count > 0)
+        lock (ExecuteOnMainThread)
         {
-            ExecuteOnMainThread.Dequeue()();
+            while (ExecuteOnMainThread.Count > 0)
+            {
+                ExecuteOnMainThread.Dequeue()();
+            }
         }
     }
 
@@ -129,10 +132,13 @@ public class Tok2Google : MonoBehaviour
         };
 
         // Queued because StartCoroutine must run on the main thread.
-        ExecuteOnMainThread.Enqueue(() =>
+        lock (ExecuteOnMainThread)
         {
-            StartCoroutine(TESTSH());
-        });
+            ExecuteOnMainThread.Enqueue(() =>
+            {
+                StartCoroutine(TESTSH());
+            });
+        }
     }
 
     private IEnumerator TESTSH()
@@ -217,6 +223,7 @@ public class Tok2Google : MonoBehaviour
         reference.GetValueAsync().ContinueWith(task => {
             if (task.Exception != null) {
                 Debug.Log(task.Exception.ToString());
+                return;
             }
             else if (task.IsCompleted) {
                 Debug.Log("Transaction complete.");
@@ -242,8 +249,8 @@ public class Tok2Google : MonoBehaviour
  
         Debug.Log("Running Transaction...");
 
-        // The transaction works on "Leaders/User001", not on the whole "Leaders" node.
-        reference.Child("User001")
+        // The transaction works on the whole "Leaders" list, where the listener reads the scores.
+        reference
             .RunTransaction(AddScoreTransaction)
             .ContinueWith(task => {
                 if (task.Exception != null) {
@@ -340,6 +347,10 @@ public class Tok2Google : MonoBehaviour
     {
         // Reads "BestScore/UserId" and checks for the two named children.
         FirebaseDatabase.DefaultInstance.GetReference("BestScore").Child("UserId").GetValueAsync().ContinueWith(task => {
+            if (task.IsFaulted || task.IsCanceled) {
+                Debug.Log("GetBestScore read failed: " + task.Exception);
+                return;
+            }
             DataSnapshot mDss = task.Result;
 
             Debug.Log("mDss1 : " + mDss.Children);
@@ -366,6 +377,10 @@ public class Tok2Google : MonoBehaviour
 
         // Reads the entire database from the root.
         reff12312.GetValueAsync().ContinueWith(task => {
+            if (task.IsFaulted || task.IsCanceled) {
+                Debug.Log("GetBestScore read failed: " + task.Exception);
+                return;
+            }
      
             Debug.Log(task.IsCompleted);
 
@@ -376,6 +391,10 @@ public class Tok2Google : MonoBehaviour
 
 
         FirebaseDatabase.DefaultInstance.GetReference("BestScore").GetValueAsync().ContinueWith(task => {
+            if (task.IsFaulted || task.IsCanceled) {
+                Debug.Log("GetBestScore read failed: " + task.Exception);
+                return;
+            }
             DataSnapshot mDss = task.Result;
 
             Debug.Log("mDss : " + mDss.Children);

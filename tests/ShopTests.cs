@@ -67,6 +67,31 @@ public class CalendarTests
     }
 
     [Fact]
+    public void ACalendarGameEndedOfflineKeepsTheScoresOfEveryDayAndAddsItsOwn()
+    {
+        DateTime now = DateTime.Now, first = DateTime.Today.AddMonths(-1);
+        first = first.AddDays(1 - first.Day);
+        Shop.Online();
+        Session.Do("MainUIManager CalrendarViewOpen", "CalrendarController PlayStart");
+        Game.Lay(Game.Stuck);
+        Session.Do("Cell0 CellClick", "RemoveRestart CancelClick", "RankGameOverView GoHome");
+        void PlayOffline(params string[] pick)
+        {
+            Session.Do("online", "MainUIManager CalrendarViewOpen");
+            Session.Do(pick.Concat(new[] { "CalrendarController PlayStart", "offline" }).ToArray());
+            Game.Lay(Game.Stuck.Select(n => n * 2).ToArray());
+            Session.Do("Cell0 CellClick", "RemoveRestart CancelClick", "RankGameOverView GoHome");
+        }
+        PlayOffline();
+        PlayOffline("CalrendarController MonthPrev", "Day" + Shop.Cell(first) + " SelectDayBtn");
+        JSONObject days = Session.User.userCalrendarJsonInfo;
+        Assert.Equal(96, days[now.Year + "year"][now.Month + "month"][now.Day + "day"].n);
+        Assert.Equal(96, days[first.Year + "year"][first.Month + "month"][first.Day + "day"].n);
+        Session.Do("online", "MainUIManager CalrendarViewOpen");
+        Assert.Contains("DayScore" + Shop.Cell(now) + " \"96\"", Session.Screen);
+    }
+
+    [Fact]
     public void TheCalendarFromAGameSpendsAKeyOnAPastDayAndRestartsTheBoardAndOfflineShowsTheQuitPanel()
     {
         DateTime first = DateTime.Today.AddMonths(-1);
