@@ -95,29 +95,29 @@ public class CalrendarController : MonoSingletonBase<CalrendarController> {
         // Column of day 1, with Sunday as column 0. A month starting on Wednesday leaves cells 0
         // to 2 empty and puts day 1 in cell 3.
         int weekStart = GetDays(firstDay.DayOfWeek);
-        int flag = 0; 
-        // flag counts the days already placed, so cell i holds day flag + 1 once i reaches
+        int dayCount = 0; 
+        // dayCount counts the days already placed, so cell i holds day dayCount + 1 once i reaches
         // weekStart.
         for (int i = 0; i < totalDayNumber; ++i)
         {
             if (i >= weekStart)
             {
-                DateTime siriusBlack = firstDay.AddDays(flag);
+                DateTime date = firstDay.AddDays(dayCount);
                 // Stops filling once the date rolls into the next month, leaving the remaining
                 // cells hidden.
-                if (siriusBlack.Month == firstDay.Month)
+                if (date.Month == firstDay.Month)
                 {
-                    dayItemArr[i].dayNumLabel.text = (flag + 1).ToString();
-                    dayItemArr[i].dayNum = (flag + 1);
+                    dayItemArr[i].dayNumLabel.text = (dayCount + 1).ToString();
+                    dayItemArr[i].dayNum = (dayCount + 1);
                     dayItemArr[i].gameObject.SetActive(true);
                     dayItemArr[i].InitDayItem();
 
-                    if (siriusBlack.Day == DateTime.Now.Day) {
+                    if (date.Day == DateTime.Now.Day) {
                         dayItemArr[i].SelectDayBtn();
 					
                     }
 
-                    flag++;
+                    dayCount++;
                 }
             }
         }
@@ -292,13 +292,13 @@ public class CalrendarController : MonoSingletonBase<CalrendarController> {
             if (rankKeyCount <= 0)
                 return;
 
-            bool isKeyZero = false;
-            // isKeyZero is true only when the count is exactly 5.
+            bool isMaxKey = false;
+            // isMaxKey is true only when the count is exactly 5.
             if(rankKeyCount == 5)
-                isKeyZero = true;
+                isMaxKey = true;
 
             
-            StartCoroutine(Singleton<FirebaseManager>.Instance.SendNowDateTime(isKeyZero, true));
+            StartCoroutine(Singleton<FirebaseManager>.Instance.SendNowDateTime(isMaxKey, true));
         }
         
     }

@@ -172,10 +172,10 @@ public class Cell : MonoBehaviour
         if (explodeEff != null)
             Destroy(explodeEff.gameObject);
         explodeEff = _ex;
-        ParticleSystem.MainModule _exMaiModule = explodeEff.main;
+        ParticleSystem.MainModule _exMainModule = explodeEff.main;
 
-        _exMaiModule.loop = false;
-        _exMaiModule.playOnAwake = false;
+        _exMainModule.loop = false;
+        _exMainModule.playOnAwake = false;
 
         explodeEff.name = "explodeEff";
         explodeEff.gameObject.transform.parent = this.gameObject.transform;

@@ -24,7 +24,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     public List<JSONObject> numRankSortList = new List<JSONObject>();
 
     public bool isNewSkin = false;
-    public DateTime offDateTIme;
+    public DateTime offDateTime;
     public bool isCallAds = false;
     #endregion
 
@@ -100,9 +100,9 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     #endregion
 
     #region LOCALIZE VARIABLE
-    bool isWait1 = false;
-    bool isWait2 = false;
-    bool isWait3 = false;
+    bool isCountryReceived = false;
+    bool isCountryCodeReceived = false;
+    bool isLanguageCodeReceived = false;
     #endregion
 
     #region AWAKE / DEFAULT_DB
@@ -223,9 +223,9 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     #region LocalStart
     IEnumerator LocalStart() {
         // The activity answers each locale call with a message, on a later frame.
-        while (!isWait1) yield return null;
-        while (!isWait2) yield return null;
-        while (!isWait3) yield return null;
+        while (!isCountryReceived) yield return null;
+        while (!isCountryCodeReceived) yield return null;
+        while (!isLanguageCodeReceived) yield return null;
 
         if (Application.internetReachability == NetworkReachability.NotReachable) {
             GameDatabase.GetInstance().LoadData();
@@ -264,18 +264,18 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     public void SetUserDisplayCountry(string _uDC) {
         Debug.Log(_uDC);
         uCountry = _uDC;
-        isWait1 = true;
+        isCountryReceived = true;
     }
-    public void SetUserCountryCode(string _uDC) {
-        Debug.Log(_uDC);
-        uCountryCode = _uDC;
-        isWait2 = true;
+    public void SetUserCountryCode(string _uCC) {
+        Debug.Log(_uCC);
+        uCountryCode = _uCC;
+        isCountryCodeReceived = true;
     }
 
-    public void SetUserLanguageCode(string _uDC) {
-        Debug.Log(_uDC);
-        uLanguageCode = _uDC;
-        isWait3 = true;
+    public void SetUserLanguageCode(string _uLC) {
+        Debug.Log(_uLC);
+        uLanguageCode = _uLC;
+        isLanguageCodeReceived = true;
     }
     #endregion
 
@@ -300,13 +300,13 @@ public class FirebaseManager : Singleton<FirebaseManager> {
         FirebaseEditorExtensions.SetEditorDatabaseUrl(app, "https://game-db.example/");
 
         Debug.Log("app.Options.DatabaseUrl Database : " + app.Options.DatabaseUrl);
-        var mm = FirebaseDatabase.DefaultInstance.RootReference;
-        mm.ChildAdded += HandleChildAdded;
-        mm.ChildChanged += HandleChildChange;
+        var rootRef = FirebaseDatabase.DefaultInstance.RootReference;
+        rootRef.ChildAdded += HandleChildAdded;
+        rootRef.ChildChanged += HandleChildChange;
 
         Debug.Log("InitializeFirebaseDatabase");
 
-        var _task = mm.Child("Users").Child(gId).GetValueAsync();
+        var _task = rootRef.Child("Users").Child(gId).GetValueAsync();
         yield return WaitTask(_task);
 
         Debug.Log("== Basic InitializeFirebaseDatabase ==");
@@ -529,9 +529,9 @@ public class FirebaseManager : Singleton<FirebaseManager> {
         _task = mDatabaseRef.Child(gId).Child(CROSSRANKGAMEPLAYCOUNT).SetValueAsync(0);
         yield return WaitTask(_task);
 
-        var mmr = FirebaseDatabase.DefaultInstance.RootReference;
+        var rootRef = FirebaseDatabase.DefaultInstance.RootReference;
 
-        var _taskFirst = mmr.Child("Users").Child(gId).GetValueAsync();
+        var _taskFirst = rootRef.Child("Users").Child(gId).GetValueAsync();
         Debug.Log("Set 1111");
         yield return WaitTask(_taskFirst);
         Debug.Log("Set 2222");
@@ -838,8 +838,8 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     public int GetMyNumberRank() {
         int rankIndex = -1;
         for (int i = 0; i < numRankSortList.Count; i++) {
-            JSONObject _jsRoot2 = numRankSortList[i];
-            if (_jsRoot2[G_EMAIL].str.Equals(gEmail)) {
+            JSONObject rankJson = numRankSortList[i];
+            if (rankJson[G_EMAIL].str.Equals(gEmail)) {
                 rankIndex = i;
             }
         }
@@ -855,8 +855,8 @@ public class FirebaseManager : Singleton<FirebaseManager> {
     public int GetMyScoreRank() {
         int rankIndex = -1;
         for (int i = 0; i < rankSortList.Count; i++) {
-            JSONObject _jsRoot2 = rankSortList[i];
-            if (_jsRoot2[G_EMAIL].str.Equals(gEmail)) {
+            JSONObject rankJson = rankSortList[i];
+            if (rankJson[G_EMAIL].str.Equals(gEmail)) {
                 rankIndex = i;
             }
         }
@@ -1004,14 +1004,14 @@ public class FirebaseManager : Singleton<FirebaseManager> {
             uCalendar = BoardCellManager.selectDayDate.Value;
             cDay = uCalendar.Day + "day";
             if (mUserData.userCalrendarJsonInfo == null) {
-                var test1 = new JSONObject();
-                var test2 = new JSONObject();
-                var test3 = new JSONObject();
-                test3.AddField(cDay, _score);
-                test2.AddField(cMonth, test3);
-                test1.AddField(cYear, test2);
+                var calendarJson = new JSONObject();
+                var yearJson = new JSONObject();
+                var monthJson = new JSONObject();
+                monthJson.AddField(cDay, _score);
+                yearJson.AddField(cMonth, monthJson);
+                calendarJson.AddField(cYear, yearJson);
 
-                mUserData.userCalrendarJsonInfo = test1;
+                mUserData.userCalrendarJsonInfo = calendarJson;
 
                 GameDatabase.GetInstance().SaveData();
                 UnityMainThreadDispatcher.Instance().Enqueue((() => {

@@ -78,8 +78,8 @@ public class RankItem : MonoBehaviour {
         
 
         // The flag sprite name is the lower-cased country code from the entry.
-        string coreName = _rJsItem["countrycode"].str.ToLower();
-        countryFlagSpr.spriteName = coreName;
+        string countryCode = _rJsItem["countrycode"].str.ToLower();
+        countryFlagSpr.spriteName = countryCode;
     }
 
 

@@ -37,8 +37,8 @@ public class RankingScroll : MonoBehaviour {
     /// index is zero-based and must be less than OnGetItemCount.
     /// </summary>
     public void OnUpdateItem(int index, GameObject go) {
-        RankItem dir = go.GetComponent<RankItem>();
-        dir.SetRankItem(index, rankJsonList[index]);
+        RankItem rankItem = go.GetComponent<RankItem>();
+        rankItem.SetRankItem(index, rankJsonList[index]);
     }
 
     public int OnGetItemCount() {

@@ -68,27 +68,27 @@ public class RestartView : MonoBehaviour
     /// </summary>
     void CheckTicket()
     {
-        string sDateTimeStr = Singleton<FirebaseManager>.Instance.mUserData.userDateTime;
+        string dateTimeString = Singleton<FirebaseManager>.Instance.mUserData.userDateTime;
         // Convert.ToDateTime uses the current culture, so the stored string must follow that
         // culture's format.
-        DateTime sPerferenceDate = System.Convert.ToDateTime(sDateTimeStr);
+        DateTime loadedDateTime = System.Convert.ToDateTime(dateTimeString);
 
-        TimeSpan base1 = sPerferenceDate.Subtract(DateTime.Now);
+        TimeSpan timeSpan = loadedDateTime.Subtract(DateTime.Now);
 
-        var compareDate = DateTime.Compare(sPerferenceDate, DateTime.Now);
+        var compareDate = DateTime.Compare(loadedDateTime, DateTime.Now);
 
-        if (base1.Days < 0 || base1.Hours < 0)
+        if (timeSpan.Days < 0 || timeSpan.Hours < 0)
         {
             StartCoroutine(Singleton<FirebaseManager>.Instance.AddRankAdmissionTicket(5));
             isMaxTicket = true;
         }
         else
         {
-            if (base1.Minutes < 0)
+            if (timeSpan.Minutes < 0)
             {
-                float _val = 1 + base1.Minutes / -Singleton<FirebaseManager>.Instance.addDateTime;
-                Debug.Log("minu : " + _val);
-                StartCoroutine(Singleton<FirebaseManager>.Instance.AddRankAdmissionTicket((int)_val));
+                float cntTicket = 1 + timeSpan.Minutes / -Singleton<FirebaseManager>.Instance.addDateTime;
+                Debug.Log("minu : " + cntTicket);
+                StartCoroutine(Singleton<FirebaseManager>.Instance.AddRankAdmissionTicket((int)cntTicket));
                 isMaxTicket = true;
             }
             else
@@ -100,7 +100,7 @@ public class RestartView : MonoBehaviour
                 }
                 else if (compareDate > 0)
                 {
-                    playValueTimeLabel.text = string.Format ("{0:00}:{1:00}", base1.Minutes, base1.Seconds);
+                    playValueTimeLabel.text = string.Format ("{0:00}:{1:00}", timeSpan.Minutes, timeSpan.Seconds);
                 }
             }
         }
@@ -113,23 +113,23 @@ public class RestartView : MonoBehaviour
             playValueSpr[i].spriteName = "playmode_checkoff";
         }
 
-        int _t = Singleton<FirebaseManager>.Instance.mUserData.rankKey;
-        int _sT = _t;
+        int userKey = Singleton<FirebaseManager>.Instance.mUserData.rankKey;
+        int maxKeyCnt = userKey;
 
         // At most five ticket sprites are lit, but the label still shows the real count. For
         // example, 7 tickets shows "7/5".
-        if (_t >= 5)
+        if (userKey >= 5)
         {
-            _t = 5;
+            userKey = 5;
         }
 
-        for (int i = 0; i < _t; i++)
+        for (int i = 0; i < userKey; i++)
         {
             playValueSpr[i].spriteName = "playmode_checkon";
         }
 
-        playValueLabel.text = string.Format("{0}/{1}", _sT, playValueSpr.Length);
-        if (_t >= playValueSpr.Length)
+        playValueLabel.text = string.Format("{0}/{1}", maxKeyCnt, playValueSpr.Length);
+        if (userKey >= playValueSpr.Length)
         {
             isMaxTicket = true;
             playValueTimeLabel.gameObject.SetActive(false);

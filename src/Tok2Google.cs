@@ -101,11 +101,11 @@ public class Tok2Google : MonoBehaviour
 
             Debug.Log("Received values for Leaders. " + leaderBoard.Count);
 
-            var TopTen = leaderBoard[0].ToString();
-            Debug.Log(TopTen);
+            var title = leaderBoard[0].ToString();
+            Debug.Log(title);
 
             leaderBoard.Clear();
-            leaderBoard.Add(TopTen);
+            leaderBoard.Add(title);
             if (e2.Snapshot != null && e2.Snapshot.ChildrenCount > 0)
             {
                 foreach (var childSnapshot in e2.Snapshot.Children)
@@ -136,12 +136,12 @@ public class Tok2Google : MonoBehaviour
         {
             ExecuteOnMainThread.Enqueue(() =>
             {
-                StartCoroutine(TESTSH());
+                StartCoroutine(DelayChangeUserInfo());
             });
         }
     }
 
-    private IEnumerator TESTSH()
+    private IEnumerator DelayChangeUserInfo()
     {
         Debug.Log("StartCoroutine 2 start");
         yield return new WaitForSeconds(0.1f);
@@ -239,8 +239,8 @@ public class Tok2Google : MonoBehaviour
             });
 
             if (snapshot.HasChild("email")) {
-                object emailImitINFO = snapshot.Child("email").GetValue(true);
-                Debug.Log(emailImitINFO);
+                object emailInfo = snapshot.Child("email").GetValue(true);
+                Debug.Log(emailInfo);
             }
         });
 
@@ -373,10 +373,10 @@ public class Tok2Google : MonoBehaviour
 
         });
 
-        DatabaseReference reff12312 = FirebaseDatabase.DefaultInstance.RootReference;
+        DatabaseReference reffb = FirebaseDatabase.DefaultInstance.RootReference;
 
         // Reads the entire database from the root.
-        reff12312.GetValueAsync().ContinueWith(task => {
+        reffb.GetValueAsync().ContinueWith(task => {
             if (task.IsFaulted || task.IsCanceled) {
                 Debug.Log("GetBestScore read failed: " + task.Exception);
                 return;
