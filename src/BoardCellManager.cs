@@ -378,14 +378,12 @@ public class BoardCellManager : MonoSingletonBase<BoardCellManager> {
     GameObject MakeExplodeEff( int _sn)
     {
         // Skin index 0 loads "explode/explode_1", because the resource names count from 1.
-        GameObject eff = Resources.Load("explode/explode_" + ( _sn + 1), typeof(GameObject)) as GameObject;
-        return eff;
+        return Resources.Load("explode/explode_" + ( _sn + 1), typeof(GameObject)) as GameObject;
     }
 
     GameObject MakeTailEff(int _sn)
     {
-        GameObject eff = Resources.Load("tail/tail_" + (_sn + 1), typeof(GameObject)) as GameObject;
-        return eff;
+        return Resources.Load("tail/tail_" + (_sn + 1), typeof(GameObject)) as GameObject;
     }
 
     void MakeExpectEff(int _useSKin)
@@ -785,7 +783,6 @@ public class BoardCellManager : MonoSingletonBase<BoardCellManager> {
 
     void ReplaySave()
     {
-        string json = JsonUtility.ToJson(replayJson);
         string[] strArr = replayJson.ToArray();
         resultReplayJson = JsonHelper.ToJson<string>(strArr, true);
     }
@@ -890,14 +887,10 @@ public class BoardCellManager : MonoSingletonBase<BoardCellManager> {
     {
         // Each list is empty when nothing lies in that line. Otherwise it holds [1 for a match or
         // 0 for a blocking number, that number, x, y].
-        List<int> lFind = new List<int>();
-        lFind = LeftFindNumber(posX, posY, _findNum);
-        List<int> rFind = new List<int>();
-        rFind = RightFindNumber(posX, posY, _findNum);
-        List<int> tFind = new List<int>();
-        tFind = TopFindNumber(posX, posY, _findNum);
-        List<int> bFind = new List<int>();
-        bFind = BottomFindNumber(posX, posY, _findNum);
+        List<int> lFind = LeftFindNumber(posX, posY, _findNum);
+        List<int> rFind = RightFindNumber(posX, posY, _findNum);
+        List<int> tFind = TopFindNumber(posX, posY, _findNum);
+        List<int> bFind = BottomFindNumber(posX, posY, _findNum);
 
         addVal = _findNum;
         findX = posX;
@@ -1143,7 +1136,7 @@ public class BoardCellManager : MonoSingletonBase<BoardCellManager> {
                     Debug.Log(string.Format("x : {0} , y : {1}" ,i ,j));
                     Debug.Log(string.Format("arrayVal : {0} , copyVal : {1}", arrayCell[i,j].number, copyCell[i,j].number));
                     NGUITools.SetActive(arrayCell[i,j].numLabel.gameObject, false);
-                    arrayCell[i, j].SetCellFaceAni(9, copyCell[i,j].number);
+                    arrayCell[i, j].SetCellFaceAni(CellState.BACK, copyCell[i,j].number);
                 }
             }
         }

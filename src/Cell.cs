@@ -114,7 +114,7 @@ public class Cell : MonoBehaviour
         // A cell holding a number returns here, so only empty cells run the idle face loop below.
         if (number > 0)
         {
-            if (curAniVal != 9 || curAniVal != 10 || curAniVal != 11)
+            if (curAniVal != CellState.BACK || curAniVal != 10 || curAniVal != 11)
             {
                 return;
             }
@@ -403,7 +403,7 @@ public class Cell : MonoBehaviour
 
         // Item faces apply their result only after the animation has run, at 0.071 s per frame.
         // For example, 20 frames means 1.42 s.
-        if (curAniVal == 9 || curAniVal == 10 || curAniVal == 11)
+        if (curAniVal == CellState.BACK || curAniVal == 10 || curAniVal == 11)
         {
             StartCoroutine(ItemAniResult(faceSprite[_faceInt].sprArr.Length));
         }
@@ -436,7 +436,7 @@ public class Cell : MonoBehaviour
     IEnumerator ItemAniResult(int val)
     {
         yield return new WaitForSeconds(0.071f * val);
-        if (curAniVal == 9)
+        if (curAniVal == CellState.BACK)
         {
             Debug.Log("==9=============================================");
             ResetCell(backupVal, false);

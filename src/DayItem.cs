@@ -36,14 +36,11 @@ public class DayItem : MonoBehaviour
     /// </summary>
     public void InitDayItem()
     {
-        string temp;
-        temp = MonoSingletonBase<CalrendarController>.Instance.
+        string year = MonoSingletonBase<CalrendarController>.Instance.
             calrendarDateTime.Year + "year";
-        string year = temp;
 
-        temp = MonoSingletonBase<CalrendarController>.Instance.
+        string month = MonoSingletonBase<CalrendarController>.Instance.
             calrendarDateTime.Month + "month";
-        string month = temp;
         string day = _dayNum + "day";
 
         // Each level is checked for null before going deeper, so a date with no saved entry leaves

@@ -368,7 +368,6 @@ public class FirebaseManager : Singleton<FirebaseManager> {
 
         auth.SignInWithCredentialAsync(credential).ContinueWith(task => {
             if (task.IsCompleted && !task.IsCanceled && !task.IsFaulted) {
-                Firebase.Auth.FirebaseUser newUser = task.Result;
                 UnityMainThreadDispatcher.Instance().Enqueue(InitializeFirebaseDatabase());
             } else {
                 Debug.LogError("Could not sign in to Firebase: " + task.Exception);
@@ -998,10 +997,8 @@ public class FirebaseManager : Singleton<FirebaseManager> {
             uCalendar = BoardCellManager.selectDayDate.Value;
             cYear = uCalendar.Year + "year";
 
-            uCalendar = BoardCellManager.selectDayDate.Value;
             cMonth = uCalendar.Month + "month";
 
-            uCalendar = BoardCellManager.selectDayDate.Value;
             cDay = uCalendar.Day + "day";
             if (mUserData.userCalrendarJsonInfo == null) {
                 var calendarJson = new JSONObject();
@@ -1054,7 +1051,6 @@ public class FirebaseManager : Singleton<FirebaseManager> {
         uCalendar = BoardCellManager.selectDayDate.Value;
         cYear = uCalendar.Year + "year";
 
-        uCalendar = BoardCellManager.selectDayDate.Value;
         cMonth = uCalendar.Month + "month";
 
         cDay = BoardCellManager.selectDayDate.Value.Day + "day";

@@ -121,8 +121,7 @@ public class GameDatabase
 		JSONObject dicObjUserskinObj = new JSONObject ();
 		dicObjUserskinObj.AddField("skin", userskin);
 		dicObj.AddField ("skin", dicObjUserskinObj);
-		byte[] Encrypted = null;
-		Encrypted = AesEncrypt.Instance.EncryptStringToBytes_Aes(dicObj.ToString());
+		byte[] Encrypted = AesEncrypt.Instance.EncryptStringToBytes_Aes(dicObj.ToString());
 	
 		File.WriteAllBytes(m_sPath, Encrypted);
 	}

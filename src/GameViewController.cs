@@ -66,8 +66,8 @@ public class GameViewController : MonoSingletonBase<GameViewController>
 		Debug.Log ("ENter");
 		if (loadingPref == null) {
 			Debug.Log ("LoadingPref make");
-			GameObject gameOverPre = Resources.Load ("Pref/nLoadingPref", typeof(GameObject)) as GameObject;
-			loadingPref = Instantiate (gameOverPre) as GameObject;
+			GameObject prefabObj = Resources.Load ("Pref/nLoadingPref", typeof(GameObject)) as GameObject;
+			loadingPref = Instantiate (prefabObj);
 			loadingPref.transform.parent = otherPanel.transform;
 			loadingPref.transform.localPosition = new Vector3 (0, 0, 0);
 			loadingPref.transform.localScale = new Vector3 (1, 1, 1);
@@ -129,8 +129,8 @@ public class GameViewController : MonoSingletonBase<GameViewController>
 		}
 
 		if (replayObj == null) {
-			GameObject gameOverPre = Resources.Load ("Pref/ReplayCellBoard", typeof(GameObject)) as GameObject;
-			replayObj = Instantiate (gameOverPre) as GameObject;
+			GameObject prefabObj = Resources.Load ("Pref/ReplayCellBoard", typeof(GameObject)) as GameObject;
+			replayObj = Instantiate (prefabObj);
 			replayObj.name = "replayPref";
 			replayObj.transform.parent = otherPanel.gameObject.transform;
 			replayObj.transform.localScale = new Vector3 (1, 1, 1);
@@ -152,8 +152,8 @@ public class GameViewController : MonoSingletonBase<GameViewController>
 			return;
 		}
 		if (quitPref == null) {
-			GameObject gameOverPre = Resources.Load ("Pref/QuitPref", typeof(GameObject)) as GameObject;
-			quitPref = Instantiate (gameOverPre) as GameObject;
+			GameObject prefabObj = Resources.Load ("Pref/QuitPref", typeof(GameObject)) as GameObject;
+			quitPref = Instantiate (prefabObj);
 			quitPref.name = "RankingPref";
 			quitPref.transform.parent = otherPanel.gameObject.transform;
 			quitPref.transform.localScale = new Vector3 (1, 1, 1);
@@ -182,8 +182,8 @@ public class GameViewController : MonoSingletonBase<GameViewController>
 		}
 
 		if (rankingObj == null) {
-			GameObject gameOverPre = Resources.Load ("Pref/RankingPref", typeof(GameObject)) as GameObject;
-			rankingObj = Instantiate (gameOverPre) as GameObject;
+			GameObject prefabObj = Resources.Load ("Pref/RankingPref", typeof(GameObject)) as GameObject;
+			rankingObj = Instantiate (prefabObj);
 			rankingObj.name = "RankingPref";
 			rankingObj.transform.parent = otherPanel.gameObject.transform;
 			rankingObj.transform.localScale = new Vector3 (1, 1, 1);
@@ -221,8 +221,8 @@ public class GameViewController : MonoSingletonBase<GameViewController>
 		// A newly created calendar keeps the prefab's own active state. Only a reused one is
 		// activated here. The shop and skin views follow the same pattern.
 		if (calrendarPref == null) {
-			GameObject gameOverPre = Resources.Load ("Pref/CalrendarPref", typeof(GameObject)) as GameObject;
-			calrendarPref = Instantiate (gameOverPre) as GameObject;
+			GameObject prefabObj = Resources.Load ("Pref/CalrendarPref", typeof(GameObject)) as GameObject;
+			calrendarPref = Instantiate (prefabObj);
 			calrendarPref.name = "SkinScroll";
 			calrendarPref.transform.parent = otherPanel.gameObject.transform;
 			calrendarPref.transform.localScale = new Vector3 (1, 1, 1);
@@ -250,8 +250,8 @@ public class GameViewController : MonoSingletonBase<GameViewController>
 		}
 
 		if (shopPrefObj == null) {
-			GameObject gameOverPre = Resources.Load ("Pref/ShopPref", typeof(GameObject)) as GameObject;
-			shopPrefObj = Instantiate (gameOverPre) as GameObject;
+			GameObject prefabObj = Resources.Load ("Pref/ShopPref", typeof(GameObject)) as GameObject;
+			shopPrefObj = Instantiate (prefabObj);
 			shopPrefObj.name = "shopPref";
 			shopPrefObj.transform.parent = otherPanel.gameObject.transform;
 			shopPrefObj.transform.localScale = new Vector3 (1, 1, 1);
@@ -342,8 +342,8 @@ public class GameViewController : MonoSingletonBase<GameViewController>
 		}
 
 		if (skinPref == null) {
-			GameObject gameOverPre = Resources.Load ("Pref/SkinScrollPref", typeof(GameObject)) as GameObject;
-			skinPref = Instantiate (gameOverPre) as GameObject;
+			GameObject prefabObj = Resources.Load ("Pref/SkinScrollPref", typeof(GameObject)) as GameObject;
+			skinPref = Instantiate (prefabObj);
 			skinPref.name = "SkinScroll";
 			skinPref.transform.parent = otherPanel.gameObject.transform;
 			skinPref.transform.localScale = new Vector3 (1, 1, 1);

@@ -108,10 +108,7 @@ public class ReplayCellManager : Singleton<ReplayCellManager>
         replayCount = 0;
         comboValue = 0;
 
-        JSONObject sJsonObject = new JSONObject();
-        sJsonObject = sJson;
-
-        var sGoogleName = System.Text.RegularExpressions.Regex.Unescape(sJsonObject["googleName"].str);
+        var sGoogleName = System.Text.RegularExpressions.Regex.Unescape(sJson["googleName"].str);
 
         if (!string.IsNullOrEmpty(sGoogleName))
         {
@@ -122,7 +119,7 @@ public class ReplayCellManager : Singleton<ReplayCellManager>
             selectNameLabel.text = string.Format("{0}'s REPLAY", "null");
         }
 
-        var sReplayStr = sJsonObject["replay"]["items"].ToString();
+        var sReplayStr = sJson["replay"]["items"].ToString();
 
         // The items arrive as JSON objects stored inside quoted strings. Removing the wrapping
         // quotes and unescaping the inner quotes turns them back into nested objects that can be
@@ -193,10 +190,7 @@ public class ReplayCellManager : Singleton<ReplayCellManager>
     /// </summary>
     string ReplaceString(string str)
     {
-        string _str = str;
-        _str = _str.Replace("\"{", "{").Replace("}\"", "}").Replace("\\\"", "\"");
-
-        return _str;
+        return str.Replace("\"{", "{").Replace("}\"", "}").Replace("\\\"", "\"");
     }
 
     public void InitArrayCell()
@@ -226,13 +220,11 @@ public class ReplayCellManager : Singleton<ReplayCellManager>
     /// </summary>
     GameObject MakeExplodeEff(int _sn)
     {
-        GameObject effectPosPrefab = Resources.Load("explode/explode_" + (_sn + 1)) as GameObject;
-        return effectPosPrefab;
+        return Resources.Load("explode/explode_" + (_sn + 1)) as GameObject;
     }
     GameObject MakeTailEff(int _sn)
     {
-        GameObject effectPosPrefab = Resources.Load("tail/tail_" + (_sn + 1)) as GameObject;
-        return effectPosPrefab;
+        return Resources.Load("tail/tail_" + (_sn + 1)) as GameObject;
     }
 
     /// <summary>
@@ -382,17 +374,13 @@ public class ReplayCellManager : Singleton<ReplayCellManager>
     /// </summary>
     public void FindNumber(int posX, int posY, int _findNum)
     {
-        List<int> _tempListLeft = new List<int>();
-        _tempListLeft = LeftFindNumber(posX, posY, _findNum);
+        List<int> _tempListLeft = LeftFindNumber(posX, posY, _findNum);
 
-        List<int> _tempListRight = new List<int>();
-        _tempListRight = RightFindNumber(posX, posY, _findNum);
+        List<int> _tempListRight = RightFindNumber(posX, posY, _findNum);
 
-        List<int> _tempListTop = new List<int>();
-        _tempListTop = TopFindNumber(posX, posY, _findNum);
+        List<int> _tempListTop = TopFindNumber(posX, posY, _findNum);
 
-        List<int> _tempListBottom = new List<int>();
-        _tempListBottom = BottomFindNumber(posX, posY, _findNum);
+        List<int> _tempListBottom = BottomFindNumber(posX, posY, _findNum);
 
         addVal = _findNum;
         findX = posX;
@@ -581,7 +569,7 @@ public class ReplayCellManager : Singleton<ReplayCellManager>
         comboStr = "combo" + comboCnt;
 
         comboSK.gameObject.transform.parent = _tf;
-        comboSK.gameObject.transform.localPosition = new Vector3((float)(xPosVal), (float)(yPosVal), 0.0f);
+        comboSK.gameObject.transform.localPosition = new Vector3(xPosVal, yPosVal, 0.0f);
 
         if(!comboSK.gameObject.activeSelf)
         {
@@ -639,17 +627,13 @@ public class ReplayCellManager : Singleton<ReplayCellManager>
 
             if (sNum > 0)
             {
-                List<int> _tempListLeft = new List<int>();
-                _tempListLeft = LeftFindNumber(sPosX, sPosY, sNum);
+                List<int> _tempListLeft = LeftFindNumber(sPosX, sPosY, sNum);
 
-                List<int> _tempListRight = new List<int>();
-                _tempListRight = RightFindNumber(sPosX, sPosY, sNum);
+                List<int> _tempListRight = RightFindNumber(sPosX, sPosY, sNum);
 
-                List<int> _tempListTop = new List<int>();
-                _tempListTop = TopFindNumber(sPosX, sPosY, sNum);
+                List<int> _tempListTop = TopFindNumber(sPosX, sPosY, sNum);
 
-                List<int> _tempListBottom = new List<int>();
-                _tempListBottom = BottomFindNumber(sPosX, sPosY, sNum);
+                List<int> _tempListBottom = BottomFindNumber(sPosX, sPosY, sNum);
 
                 int _cnt = 0;
                 int _num = 0;

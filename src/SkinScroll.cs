@@ -57,8 +57,8 @@ public class SkinScroll : MonoBehaviour {
         skinJsonDic = _skinDic;
         // The callbacks are assigned before Init so the list view has them when it builds its
         // rows.
-        m_skinListView.OnGetItemCount = new System.Func<int>(OnGetItemCount);
-        m_skinListView.OnUpdateItem = new System.Action<int, GameObject>(OnUpdateItem);
+        m_skinListView.OnGetItemCount = OnGetItemCount;
+        m_skinListView.OnUpdateItem = OnUpdateItem;
 
         GetMySkin();
         m_skinListView.Init();

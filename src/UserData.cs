@@ -353,11 +353,9 @@ public class UserData
 
 	private string ReplaceString(string str)
 	{
-		string _str = str;
 		// Stored items come back as quoted objects with escaped quotes, e.g. "{\"a\":1}" becomes
 		// {"a":1}. The order matters: the outer quotes are stripped first, then the inner escapes
 		// are removed.
-		_str = _str.Replace ("\"{", "{").Replace ("}\"", "}").Replace("\\\"", "\"");
-		return _str;
+		return str.Replace ("\"{", "{").Replace ("}\"", "}").Replace("\\\"", "\"");
 	}
 }

@@ -147,7 +147,6 @@ namespace UnityEngine
         public static string ToJson(object obj, bool prettyPrint = false)
         {
             if (obj == null) return "";
-            if (obj.GetType().IsPrimitive || obj is string || obj is IEnumerable) return "{}";
             StringBuilder sb = new StringBuilder();
             WriteObject(sb, obj, prettyPrint, 0);
             return sb.ToString();
