@@ -346,7 +346,7 @@ public class Cell : MonoBehaviour
             {
                 curAniVal = 7;
             }
-            else if (randomVal >= 35 && randomVal < 410)
+            else if (randomVal >= 35 && randomVal < 40)
             {
                 curAniVal = 8;
             }

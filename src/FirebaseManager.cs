@@ -1055,13 +1055,13 @@ public class FirebaseManager : Singleton<FirebaseManager> {
 
         cDay = BoardCellManager.selectDayDate.Value.Day + "day";
 
-        var dataSnapshott = mDatabaseRef.Child(CROSSCARLENDARINFO).GetValueAsync();
-        yield return WaitTask(dataSnapshott);
+        var calendarTask = mDatabaseRef.Child(CROSSCARLENDARINFO).GetValueAsync();
+        yield return WaitTask(calendarTask);
 
-        var dataSnapshot = mDatabaseRef.Child(CROSSCARLENDARINFO).Child(cYear).Child(cMonth).Child(cDay).GetValueAsync();
-        yield return WaitTask(dataSnapshot);
+        var dayTask = mDatabaseRef.Child(CROSSCARLENDARINFO).Child(cYear).Child(cMonth).Child(cDay).GetValueAsync();
+        yield return WaitTask(dayTask);
 
-        if (dataSnapshot.Result.Value == null) {
+        if (dayTask.Result.Value == null) {
             var ssTask = mDatabaseRef.Child(CROSSCARLENDARINFO).Child(cYear).Child(cMonth).Child(cDay).SetValueAsync(_score);
 
             yield return WaitTask(ssTask);
@@ -1076,7 +1076,7 @@ public class FirebaseManager : Singleton<FirebaseManager> {
                 }
             }
         } else {
-            var getScore = Convert.ToInt32(dataSnapshot.Result.Value);
+            var getScore = Convert.ToInt32(dayTask.Result.Value);
             if (_score > getScore) {
                 var ssTask = mDatabaseRef.Child(CROSSCARLENDARINFO).Child(cYear).Child(cMonth).Child(cDay).SetValueAsync(_score);
                 yield return WaitTask(ssTask);

@@ -100,7 +100,7 @@ public class UserData
 
 	public int rankgamePlay {
 		get{ return mRankgamePlay;}
-		set { mRankgamePlay = value;;}
+		set { mRankgamePlay = value;}
 	}
 	
 	public string userEmail {
